@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+
+/// <summary>
+/// A Dictionary that BinaryFormatter can save with the user data.
+/// </summary>
+[Serializable]
+public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>
+{
+	public SerializableDictionary()
+	{
+	}
+
+	protected SerializableDictionary(SerializationInfo info, StreamingContext context) : base(info, context)
+	{
+	}
+}

@@ -1,0 +1,65 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Runs the game in this process as the example player does, on a fresh engine and fresh statics.
+/// </summary>
+public static class TestKit
+{
+	public static string NewDir()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(dir);
+		return dir;
+	}
+
+	/// <summary>Drops every object and every static a run left behind, as a new process would.</summary>
+	public static void Fresh(string device = null, string server = null)
+	{
+		Host.Reset();
+		foreach (Type t in typeof(UserManager).Assembly.GetTypes())
+		{
+			if (t.IsGenericTypeDefinition || t.Name.Contains("<"))
+				continue;
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (f.IsLiteral || f.IsInitOnly)
+					continue;
+				object v = f.GetValue(null);
+				f.SetValue(null, v is IList || v is IDictionary ? Activator.CreateInstance(v.GetType(), v is Array ? new object[] { 0 } : new object[0]) : (f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null));
+			}
+		}
+		Host.PlayerPrefsPath = device == null ? null : Path.Combine(device, "PlayerPrefs.json");
+		Host.Reset();
+		Parse.ParseClient.StorePath = server;
+	}
+
+	/// <summary>Starts at "Init" and runs the script; returns what the run printed.</summary>
+	public static string Play(string script, string device = null, string server = null)
+	{
+		Fresh(device ?? NewDir(), server);
+		TextWriter stdout = Console.Out;
+		StringWriter output = new StringWriter();
+		Console.SetOut(output);
+		try
+		{
+			Player.Start();
+			foreach (string line in script.Split('\n'))
+			{
+				if (!Host.QuitRequested)
+					Player.Run(line);
+			}
+		}
+		finally
+		{
+			Console.SetOut(stdout);
+		}
+		return output.ToString();
+	}
+}
