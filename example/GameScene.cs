@@ -80,7 +80,7 @@ public static class GameScene
 		for (int i = 0; i < counters.Length; i++)
 		{
 			string id = MenuScene.UpgradeNames[i];
-			counters[i] = Screen<UpgradeCounterViewMediator>(counterRoot, "Counter" + id, "Counter" + id, "_upgrade", p.Upgrades[id]);
+			counters[i] = Screen<UpgradeCounterViewMediator>(counterRoot, Go("Counter" + id, counterRoot), "Counter" + id, "_upgrade", p.Upgrades[id]);
 		}
 
 		GameObject header = Go("Header", hud);

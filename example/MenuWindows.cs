@@ -71,7 +71,9 @@ public static class MenuWindows
 
 	public static GameObject StatusCorner()
 	{
-		return Window<StatusCornerViewMediator>("StatusCorner", "Status");
+		GameObject go = Prefab("StatusCorner");
+		return Window<StatusCornerViewMediator>(go, "Status",
+			"_scoreLabel", Label(go, "StatusScoreLabel", "0"), "_creditsLabel", Label(go, "StatusCreditsLabel", "0"));
 	}
 
 	/// <summary>The message pop-up: the button captions the script sets are the buttons' labels.</summary>

@@ -13,6 +13,7 @@ public class ErrorWindowViewMediator : WindowViewMediatorBase
 	{
 		_title.text = title;
 		_message.text = message;
+		Show();
 	}
 	
 	protected void Start ()

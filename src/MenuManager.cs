@@ -220,7 +220,7 @@ public class MenuManager : MonoBehaviour
 		{
 			return true;
 		}
-		if (_windows.Peek().WindowType == WindowType.StartScreenWindow)
+		if (_windows.Count > 0 && _windows.Peek().WindowType == WindowType.StartScreenWindow)
 		{
 			Application.Quit();
 		}

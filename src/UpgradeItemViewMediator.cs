@@ -94,6 +94,9 @@ public class UpgradeItemViewMediator : ViewMediatorBase {
 			// upgrade the data
 			UserManager.SetCurrentUpgradeLevel(tempIdentifier, newLevel);
 			_upgradeItem._level = newLevel;
+			if (ShipUpgradeManager.Instance != null) {
+				ShipUpgradeManager.Instance.ReApplyAllUpgradeLevels();
+			}
 
 			// update the UpgradeItem
 			var upgrades = UpgradeItemFactory.Instance.Upgrades;

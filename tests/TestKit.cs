@@ -20,7 +20,7 @@ public static class TestKit
 	}
 
 	/// <summary>Drops every object and every static a run left behind, as a new process would.</summary>
-	public static void Fresh(string device = null, string server = null)
+	public static void Fresh(string device = null, string server = null, string www = null)
 	{
 		Host.Reset();
 		foreach (Type t in typeof(UserManager).Assembly.GetTypes())
@@ -37,13 +37,15 @@ public static class TestKit
 		}
 		Host.PlayerPrefsPath = device == null ? null : Path.Combine(device, "PlayerPrefs.json");
 		Host.Reset();
+		Host.WwwBase = www ?? "http://127.0.0.1:9";
+		UnityEngine.Random.seed = 1;
 		Parse.ParseClient.StorePath = server;
 	}
 
 	/// <summary>Starts at "Init" and runs the script; returns what the run printed.</summary>
-	public static string Play(string script, string device = null, string server = null)
+	public static string Play(string script, string device = null, string server = null, string www = null)
 	{
-		Fresh(device ?? NewDir(), server);
+		Fresh(device ?? NewDir(), server, www);
 		TextWriter stdout = Console.Out;
 		StringWriter output = new StringWriter();
 		Console.SetOut(output);

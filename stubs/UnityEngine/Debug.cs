@@ -1,5 +1,5 @@
 // Stand-in for Unity 4's Debug and LogType: messages go to Host.LogPrinter (default: stdout with the simulated
-// time) and to the handlers registered with Application.RegisterLogCallback(Threaded). DrawLine/DrawRay draw nothing.
+// time) and to the handler registered with Application.RegisterLogCallback (main thread) or ...Threaded (others). DrawLine/DrawRay draw nothing.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -10,7 +10,8 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		static bool _inCallback;
+		[ThreadStatic] static bool _inCallback;
+		internal static int mainThread = Environment.CurrentManagedThreadId;
 
 		public static bool isDebugBuild { get { return true; } }
 
@@ -39,8 +40,8 @@ namespace UnityEngine
 			_inCallback = true;
 			try
 			{
-				a?.Invoke(message, stackTrace, type);
-				b?.Invoke(message, stackTrace, type);
+				// The plain handler hears the main thread, the threaded one every other thread.
+				(Environment.CurrentManagedThreadId == mainThread ? a : b)?.Invoke(message, stackTrace, type);
 			}
 			catch (Exception e) { LogException(e); }
 			finally { _inCallback = false; }

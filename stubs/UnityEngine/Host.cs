@@ -17,7 +17,7 @@ namespace UnityEngine
 		public static Dictionary<string, int> Layers = new Dictionary<string, int> { { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 } };
 		public static Action<string, string, LogType> LogPrinter;
 
-		public static void LoadFirstScene(string name) { Engine.Load(name, false); }
+		public static void LoadFirstScene(string name) { Debug.mainThread = System.Environment.CurrentManagedThreadId; Engine.Load(name, false); }
 		public static void Frame() { Engine.Frame(); }
 
 		public static void Run(float seconds)
