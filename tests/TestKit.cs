@@ -46,17 +46,32 @@ public static class TestKit
 	public static string Play(string script, string device = null, string server = null, string www = null)
 	{
 		Fresh(device ?? NewDir(), server, www);
+		return Capture(() => { Player.Start(); Continue(script); });
+	}
+
+	/// <summary>Runs more of the script in the current run; returns what it printed.</summary>
+	public static string More(string script)
+	{
+		return Capture(() => Continue(script));
+	}
+
+	static void Continue(string script)
+	{
+		foreach (string line in script.Split('\n'))
+		{
+			if (!Host.QuitRequested)
+				Player.Run(line);
+		}
+	}
+
+	static string Capture(Action run)
+	{
 		TextWriter stdout = Console.Out;
 		StringWriter output = new StringWriter();
 		Console.SetOut(output);
 		try
 		{
-			Player.Start();
-			foreach (string line in script.Split('\n'))
-			{
-				if (!Host.QuitRequested)
-					Player.Run(line);
-			}
+			run();
 		}
 		finally
 		{
