@@ -32,6 +32,10 @@ public static class GameScene
 		Set(results, "_highScoreScreenMediator", highScore);
 		GameOverScreenMediator gameOver = Screen<GameOverScreenMediator>(ui, "GameOverScreen", "GameOver",
 			"_continuePurchase", Asset<Purchase>("Purchases/Continue"));
+		Caption(results, "_scoreLabel", "Score", "_timeLabel", "Time bonus", "_creditsLabel", "Credits", "_multiplierLabel", "Multiplier",
+			"_totalLabel", "Total", "_exitButton", "Exit", "_increaseMultiplierButton", "Invite friends");
+		Caption(gameOver, "_titleLabel", "Game Over", "_continueButton", "Continue", "_endGameButton", "End game");
+		Caption(highScore, "_okButton", "OK");
 
 		GameObject camPos = Go("CameraPos");
 		camPos.transform.position = new Vector3(0f, 40f, -10f);
@@ -96,8 +100,8 @@ public static class GameScene
 		GameObject scanning = Go("ScanningLabel", hud);
 		Add<UILabel>(scanning, "text", "Point the camera at the marker");
 		Add<HUD>(hud, "_hudRoot", root, "_shieldButton", shield, "_shieldBar", bar, "_leftJoyStick", shoot, "_rightJoyStick", steer,
-			"_scanningLabel", scanning, "_pauseButton", Button(root, "PauseButton"), "_closeButton", Button(root, "CloseButton"),
-			"_closeScanningButton", Button(scanning, "CloseScanningButton"), "_header", header,
+			"_scanningLabel", scanning, "_pauseButton", Button(root, "PauseButton", "Pause"),
+			"_closeButton", Button(root, "CloseButton", "Close"), "_closeScanningButton", Button(scanning, "CloseScanningButton", "Close"), "_header", header,
 			"_steerIndicator", Indicator(root, ui, "SteerIndicator", 0f, 170, 556, "Drag to steer"),
 			"_shootIndicator", Indicator(root, ui, "ShootIndicator", 1f, -556, -170, "Drag to shoot"),
 			"_shieldIndicator", Indicator(root, ui, "ShieldIndicator", 0.5f, 74, 460, "Hold for shield"));
@@ -122,12 +126,23 @@ public static class GameScene
 		return go;
 	}
 
-	static GameObject Button(GameObject parent, string name)
+	static GameObject Button(GameObject parent, string name, string caption)
 	{
 		GameObject go = Go(name, parent);
 		Add<UISprite>(go);
 		Add<UIButton>(go);
+		Add<UILabel>(Go("Label", go), "text", caption);
 		return go;
+	}
+
+	/// <summary>Texts of the fixed labels and button captions (a "Label" child) that no script writes.</summary>
+	static void Caption(Component c, params string[] fieldsAndTexts)
+	{
+		for (int i = 0; i + 1 < fieldsAndTexts.Length; i += 2)
+		{
+			Component w = (Component)Get(c, fieldsAndTexts[i]);
+			(w as UILabel ?? Add<UILabel>(Go("Label", w.gameObject))).text = fieldsAndTexts[i + 1];
+		}
 	}
 
 	/// <summary>Left and right anchors at one relative point of target, bottom and top at its bottom edge.</summary>
