@@ -24,16 +24,16 @@ public static class GameScene
 		Add<ShipUpgradeManager>(Go("ShipUpgradeManager"), "_upgradeLabelPrefab", p.UpgradeLabel, "_upgradeCounterViewMediator", counters);
 		Add<PowerUpManager>(Go("PowerUpManager"), "_powerUpPrefabs", p.PowerUps);
 
-		InterLevelScreenMediator results = Screen<InterLevelScreenMediator>(ui, "InterLevelScreen", "Results");
-		HighScoreScreenMediator highScore = Screen<HighScoreScreenMediator>(ui, "HighScoreScreen", "HighScore",
+		InterLevelScreenMediator results = Widget<InterLevelScreenMediator>(Go("InterLevelScreen", ui, false), "Results");
+		HighScoreScreenMediator highScore = Widget<HighScoreScreenMediator>(Go("HighScoreScreen", ui, false), "HighScore",
 			"_maleNames", Asset<NameList>("NameLists/Male"), "_femaleNames", Asset<NameList>("NameLists/Female"),
 			"_interLevelScreenMediator", results);
 		Add<UIInput>(((UILabel)Get(highScore, "_nameLabel")).gameObject);
 		Set(results, "_highScoreScreenMediator", highScore);
-		GameOverScreenMediator gameOver = Screen<GameOverScreenMediator>(ui, "GameOverScreen", "GameOver",
+		GameOverScreenMediator gameOver = Widget<GameOverScreenMediator>(Go("GameOverScreen", ui, false), "GameOver",
 			"_continuePurchase", Asset<Purchase>("Purchases/Continue"));
 		Caption(results, "_scoreLabel", "Score", "_timeLabel", "Time bonus", "_creditsLabel", "Credits", "_multiplierLabel", "Multiplier",
-			"_totalLabel", "Total", "_exitButton", "Exit", "_increaseMultiplierButton", "Invite friends");
+			"_totalLabel", "Total", "_totalValueLabel", "0", "_exitButton", "Exit", "_increaseMultiplierButton", "Invite friends");
 		Caption(gameOver, "_titleLabel", "Game Over", "_continueButton", "Continue", "_endGameButton", "End game");
 		Caption(highScore, "_okButton", "OK");
 
@@ -73,9 +73,10 @@ public static class GameScene
 		Add<UIWidget>(root);
 		GameObject shoot = Stick(root, ui, "ShootJoystick", 1f, -572, -60);
 		GameObject steer = Stick(root, ui, "SteerJoystick", 0f, 60, 572);
+		// The shield button overlaps the steer stick's inner edge, so it passes presses and drags on to it.
 		GameObject shield = Go("ShieldButton", root);
 		Anchor(Add<UISprite>(shield), ui, 0.5f, -377, 123, 60, 300);
-		Add<ShieldButton>(shield, "_associatedJoystic", shoot);
+		Add<ShieldButton>(shield, "_associatedJoystic", steer);
 		GameObject bar = Go("ShieldBar", shield);
 		Add<UISprite>(bar);
 
@@ -84,7 +85,7 @@ public static class GameScene
 		for (int i = 0; i < counters.Length; i++)
 		{
 			string id = MenuScene.UpgradeNames[i];
-			counters[i] = Screen<UpgradeCounterViewMediator>(counterRoot, Go("Counter" + id, counterRoot), "Counter" + id, "_upgrade", p.Upgrades[id]);
+			counters[i] = Widget<UpgradeCounterViewMediator>(Go("Counter" + id, counterRoot), "Counter" + id, "_upgrade", p.Upgrades[id]);
 		}
 
 		GameObject header = Go("Header", hud);
@@ -95,15 +96,15 @@ public static class GameScene
 			Add<UISprite>(Go("Left", lives[i].gameObject));
 			Add<UISprite>(Go("Right", lives[i].gameObject));
 		}
-		Screen<HeaderViewMediator>(hud, header, "Header", "_liveBar", lives);
+		Widget<HeaderViewMediator>(header, "Header", "_liveBar", lives);
 
 		GameObject scanning = Go("ScanningLabel", hud);
 		Add<UILabel>(scanning, "text", "Point the camera at the marker");
 		Add<HUD>(hud, "_hudRoot", root, "_shieldButton", shield, "_shieldBar", bar, "_leftJoyStick", shoot, "_rightJoyStick", steer,
 			"_scanningLabel", scanning, "_pauseButton", Button(root, "PauseButton", "Pause"),
 			"_closeButton", Button(root, "CloseButton", "Close"), "_closeScanningButton", Button(scanning, "CloseScanningButton", "Close"), "_header", header,
-			"_steerIndicator", Indicator(root, ui, "SteerIndicator", 0f, 170, 556, "Drag to steer"),
-			"_shootIndicator", Indicator(root, ui, "ShootIndicator", 1f, -556, -170, "Drag to shoot"),
+			"_steerIndicator", Indicator(root, ui, "SteerIndicator", 0.5f, 170, 556, "Drag to steer"),
+			"_shootIndicator", Indicator(root, ui, "ShootIndicator", 0.5f, -556, -170, "Drag to shoot"),
 			"_shieldIndicator", Indicator(root, ui, "ShieldIndicator", 0.5f, 74, 460, "Hold for shield"));
 		return counters;
 	}
@@ -117,7 +118,7 @@ public static class GameScene
 		return go;
 	}
 
-	/// <summary>A hint sprite whose first child is its label, as HUD.SetFlipControls mirrors them.</summary>
+	/// <summary>A hint sprite whose first child is its label, as HUD.SetFlipControls mirrors them about the centre.</summary>
 	static GameObject Indicator(GameObject parent, GameObject ui, string name, float relative, int left, int right, string text)
 	{
 		GameObject go = Go(name, parent);
@@ -157,16 +158,11 @@ public static class GameScene
 		w.topAnchor.absolute = top;
 	}
 
-	static T Screen<T>(GameObject parent, string name, string prefix, params object[] fields) where T : Component
-	{
-		return Screen<T>(parent, Go(name, parent, false), prefix, fields);
-	}
-
 	/// <summary>
 	/// A widget with its mediator; the unset widget fields become children named prefix + field
-	/// (e.g. "_nextButton" of the results screen is "ResultsNextButton"), flare emitters included.
+	/// (e.g. "_nextButton" of the results screen is "ResultsNextButton"), the screens' flare emitters too.
 	/// </summary>
-	static T Screen<T>(GameObject parent, GameObject go, string prefix, params object[] fields) where T : Component
+	static T Widget<T>(GameObject go, string prefix, params object[] fields) where T : Component
 	{
 		Add<UIWidget>(go);
 		T c = Add<T>(go, fields);

@@ -1,8 +1,10 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -19,22 +21,39 @@ public static class TestKit
 		return dir;
 	}
 
+	static Dictionary<FieldInfo, object> _initialStatics;
+
+	/// <summary>A copy of a static's value, so that what a run adds to a collection stays out of the next run.</summary>
+	static object Copy(object value)
+	{
+		if (value is Array array)
+			return array.Clone();
+		if (value is IList || value is IDictionary)
+			return Activator.CreateInstance(value.GetType(), value);
+		return value;
+	}
+
 	/// <summary>Drops every object and every static a run left behind, as a new process would.</summary>
 	public static void Fresh(string device = null, string server = null, string www = null)
 	{
 		Host.Reset();
-		foreach (Type t in typeof(UserManager).Assembly.GetTypes())
+		if (_initialStatics == null)
 		{
-			if (t.IsGenericTypeDefinition || t.Name.Contains("<"))
-				continue;
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+			_initialStatics = new Dictionary<FieldInfo, object>();
+			foreach (Type t in typeof(UserManager).Assembly.GetTypes())
 			{
-				if (f.IsLiteral || f.IsInitOnly)
+				if (t.IsGenericTypeDefinition || t.Name.Contains("<"))
 					continue;
-				object v = f.GetValue(null);
-				f.SetValue(null, v is IList || v is IDictionary ? Activator.CreateInstance(v.GetType(), v is Array ? new object[] { 0 } : new object[0]) : (f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null));
+				RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!f.IsLiteral && !f.IsInitOnly)
+						_initialStatics[f] = Copy(f.GetValue(null));
+				}
 			}
 		}
+		foreach (KeyValuePair<FieldInfo, object> initial in _initialStatics)
+			initial.Key.SetValue(null, Copy(initial.Value));
 		Host.PlayerPrefsPath = device == null ? null : Path.Combine(device, "PlayerPrefs.json");
 		Host.Reset();
 		Host.WwwBase = www ?? "http://127.0.0.1:9";
@@ -43,9 +62,10 @@ public static class TestKit
 	}
 
 	/// <summary>Starts at "Init" and runs the script; returns what the run printed.</summary>
-	public static string Play(string script, string device = null, string server = null, string www = null)
+	public static string Play(string script, string device = null, string server = null, string www = null, Action before = null)
 	{
 		Fresh(device ?? NewDir(), server, www);
+		before?.Invoke();
 		return Capture(() => { Player.Start(); Continue(script); });
 	}
 
