@@ -112,8 +112,7 @@ public class GamePrefabs
 		Add<MainGunUpgrade>(ship, "_upgrade", Upgrades["MainGun"], "_turretPrefabs", turrets,
 			"_leftTurretSocket", Socket(ship, "LeftTurretSocket", -0.2f, 0f),
 			"_rightTurretSocket", Socket(ship, "RightTurretSocket", 0.2f, 0f),
-			"_middleTurretSocket", Socket(ship, "MiddleTurretSocket", 0f, 0.3f),
-			"_laserAudioClip", Resources.Load<AudioClip>("ping"));
+			"_middleTurretSocket", Socket(ship, "MiddleTurretSocket", 0f, 0.3f));
 		Add<ThrusterUpgrade>(ship, "_upgrade", Upgrades["Thruster"]);
 		Add<DroneUpgrade>(ship, "_upgrade", Upgrades["Drone"], "_dronePrefab", Drone);
 

@@ -1,0 +1,98 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+public class LeaderboardTests
+{
+	const string OpenLeaderboard = "wait 1\nclick StartButton\nwait 1\nclick MenuLeaderboardButton\nwait 1\n";
+
+	/// <summary>Plays once on a new device against the server and scores.</summary>
+	static void Player(string server, string name, int score)
+	{
+		TestKit.Play("", TestKit.NewDir(), server);
+		UserManager.ScreenName = name;
+		UserManager.NewScoreAchieved(score);
+	}
+
+	static string LocalDevice(string server, int score)
+	{
+		string device = TestKit.NewDir();
+		TestKit.Play("", device, server);
+		UserManager.ScreenName = "Me";
+		UserManager.NewScoreAchieved(score);
+		return device;
+	}
+
+	/// <summary>The rows of the screen printed last: rank, name and score.</summary>
+	static string[] Rows(string output)
+	{
+		string screen = output.Split("> show").Last();
+		return Regex.Matches(screen, @"(\d{4})ToplistItem([^/]*)/RankLabel: (\S*)").Select(m => m.Groups[3].Value + " " + m.Groups[2].Value).ToArray();
+	}
+
+	[Fact]
+	public void TodayAndAllTimeTablesAreRankedWithTheLocalPlayerMarked()
+	{
+		string server = TestKit.NewDir();
+		Player(server, "Ann", 300);
+		Player(server, "Bob", 100);
+		Player(server, "Old", 400);
+		// Old last played two days ago, so only the all-time table has Old.
+		string users = Path.Combine(server, "_User.json");
+		string twoDaysAgo = DateTime.UtcNow.AddDays(-2).ToString("o");
+		File.WriteAllText(users, Regex.Replace(File.ReadAllText(users),
+			"(\"screenName\": \"Old\"[^}]*?\"updatedAt\": \\{\\s*\"__type\": \"Date\",\\s*\"iso\": \")[^\"]*", "${1}" + twoDaysAgo, RegexOptions.Singleline));
+		string device = LocalDevice(server, 200);
+
+		string output = TestKit.Play(OpenLeaderboard + "show\nclick ToplistSwitchBoardButton\nwait 1\nshow", device, server);
+		string[] screens = output.Split("> show");
+		Assert.Contains("ToplistTitle: Today's High Scores", screens[1]);
+		Assert.Equal(new[] { "1 Ann", "2 Me", "3 Bob" }, Rows(screens[1]));
+		Assert.Contains("ToplistTitle: All-Time High Scores", screens[2]);
+		Assert.Equal(new[] { "1 Old", "2 Ann", "3 Me", "4 Bob" }, Rows(screens[2]));
+		ToplistItemViewMediator me = UnityEngine.Object.FindObjectsOfType<ToplistItemViewMediator>().Single(t => t.Data._screenName == "Me");
+		Assert.Equal(Color.green, ((UILabel)SceneKit.Get(me, "_screenNameLabel")).color);
+	}
+
+	[Fact]
+	public void WithoutDataTheNotAvailableLabelShows()
+	{
+		string device = TestKit.NewDir();
+		TestKit.Play("", device);
+		string output = TestKit.Play(OpenLeaderboard + "show", device);
+		Assert.Contains("ToplistDataNotAvailableLabel: Data not available", output);
+		Assert.Empty(Rows(output));
+	}
+
+	[Fact]
+	public void LongTableSkipsToTheLocalPlayerWithADottedRow()
+	{
+		string server = TestKit.NewDir();
+		for (int i = 1; i <= 40; i++)
+			Player(server, "P" + i, 1000 - i);
+		string device = LocalDevice(server, 10);
+		string[] rows = Rows(TestKit.Play(OpenLeaderboard + "show", device, server));
+		Assert.Equal("1 P1", rows[0]);
+		Assert.Equal("15 P15", rows[14]);
+		Assert.Equal(" ......", rows[15]);
+		Assert.Equal("26 P26", rows[16]);
+		Assert.Equal("41 Me", rows.Last());
+		Assert.Equal(32, rows.Length);
+	}
+
+	[Fact]
+	public void LocalPlayerNearTheTopGetsTheRowsAfterThem()
+	{
+		string server = TestKit.NewDir();
+		for (int i = 1; i <= 20; i++)
+			Player(server, "P" + i, 1000 - 2 * i);
+		string device = LocalDevice(server, 991);
+		string[] rows = Rows(TestKit.Play(OpenLeaderboard + "show", device, server));
+		Assert.Equal("5 Me", rows[4]);
+		Assert.Equal("19 P18", rows.Last());
+		Assert.DoesNotContain(" ......", rows);
+	}
+}
