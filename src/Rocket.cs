@@ -48,7 +48,7 @@ public class Rocket : Trailed {
         get { return _velocity; }
         set {
             _velocity = value;
-            _speed = value.sqrMagnitude;
+            _speed = value.magnitude;
         }
     }
 

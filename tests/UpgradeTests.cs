@@ -5,11 +5,12 @@ using Xunit;
 public class UpgradeTests
 {
 	/// <summary>Opens the upgrade window on a device that has started once.</summary>
-	static void OpenUpgradeWindow()
+	static void OpenUpgradeWindow(bool storeAvailable = true)
 	{
 		string device = TestKit.NewDir();
 		TestKit.Play("wait 1", device);
-		TestKit.Play("wait 1\nclick StartButton\nwait 1\nclick MenuOldschoolGameplayButton\nwait 1", device);
+		TestKit.Play("wait 1\nclick StartButton\nwait 1\nclick MenuOldschoolGameplayButton\nwait 1", device,
+			before: () => OnePF.OpenIAB.RunBillingSupported = storeAvailable);
 	}
 
 	/// <summary>Closes and opens the upgrade window, so its list shows levels a test has set.</summary>
@@ -63,15 +64,18 @@ public class UpgradeTests
 		Assert.Equal(0, UserManager.GetCurrentUpgradeLevel("Drone"));
 	}
 
-	[Fact]
-	public void RealMoneyLevelGoesToTheStoreAndFailsUnpaid()
+	[Theory]
+	[InlineData(true, "Payment not completed")]
+	[InlineData(false, "Billing service unavailable on device")]
+	public void RealMoneyLevelGoesToTheStoreAndFailsUnpaid(bool storeAvailable, string reason)
 	{
-		OpenUpgradeWindow();
+		OpenUpgradeWindow(storeAvailable);
 		UserManager.SetMaxUnlockedUpgradeLevel("Drone", 3);
 		UserManager.SetCurrentUpgradeLevel("Drone", 3);
 		UserManager.Credits = 100000;
 		string output = TestKit.More(Reopen + "click 0003_DroneUpgradeItem/UpgradeButton\nwait 2\nshow");
 		Assert.Contains("InfoTitleLabel: Purchase Failed", output);
+		Assert.Contains("InfoTextLabel: " + reason, output);
 		Assert.Equal(3, UserManager.GetMaxUnlockedUpgradeLevel("Drone"));
 		Assert.Equal(100000, UserManager.Credits);
 	}
