@@ -60,9 +60,7 @@ public class LeaderboardTests
 	[Fact]
 	public void WithoutDataTheNotAvailableLabelShows()
 	{
-		string device = TestKit.NewDir();
-		TestKit.Play("", device);
-		string output = TestKit.Play(OpenLeaderboard + "show", device);
+		string output = TestKit.Play(OpenLeaderboard + "show", TestKit.KnownDevice());
 		Assert.Contains("ToplistDataNotAvailableLabel: Data not available", output);
 		Assert.Empty(Rows(output));
 	}

@@ -3,14 +3,6 @@ using Xunit;
 
 public class MenuTests
 {
-	/// <summary>A device that has started the game once, so Start leads to the main menu.</summary>
-	static string KnownDevice()
-	{
-		string device = TestKit.NewDir();
-		TestKit.Play("wait 1", device);
-		return device;
-	}
-
 	[Fact]
 	public void StartShowsTheStartScreenWithStatusCornerAndMenuMusic()
 	{
@@ -63,7 +55,7 @@ public class MenuTests
 		string output = TestKit.Play("wait 1\nclick StartButton\nwait 1\nclick MenuOldschoolGameplayButton\nwait 1\nshow\n"
 			+ "click UpgradeBackButton\nwait 1\nclick MenuLeaderboardButton\nwait 1\nshow\nclick ToplistBackButton\nwait 1\n"
 			+ "click MenuInfoButton\nwait 1\nshow\nkey Escape\nwait 1\nclick MenuFacebookButton\nclick MenuCloseButton\nwait 1\nshow",
-			KnownDevice());
+			TestKit.KnownDevice());
 		string[] screens = output.Split("> show");
 		Assert.Contains("UpgradeWindow(Clone)/UpgradeNextButton", screens[1]);
 		Assert.Contains("LeaderboardWindow(Clone)/ToplistTitle", screens[2]);
@@ -81,7 +73,7 @@ public class MenuTests
 	public void MessageBlocksTheButtonsUnderIt()
 	{
 		string output = TestKit.Play("cameras none\nwait 1\nclick StartButton\nwait 1\nclick MenuAugmentedGameplayButton\nwait 1\n"
-			+ "click MenuSettingsButton\nwait 1\nshow\nclick InfoOkButton\nwait 1\nclick MenuSettingsButton\nwait 1\nshow", KnownDevice());
+			+ "click MenuSettingsButton\nwait 1\nshow\nclick InfoOkButton\nwait 1\nclick MenuSettingsButton\nwait 1\nshow", TestKit.KnownDevice());
 		string[] screens = output.Split("> show");
 		Assert.Contains("MenuSettingsButton is covered", screens[0]);
 		Assert.Contains("InfoTitleLabel: No back facing camera found", screens[1]);
@@ -92,7 +84,7 @@ public class MenuTests
 	[Fact]
 	public void SettingsAreSavedAndFeedbackCarriesTheDevice()
 	{
-		string device = KnownDevice();
+		string device = TestKit.KnownDevice();
 		string output = TestKit.Play("wait 1\nclick StartButton\nwait 1\nclick MenuSettingsButton\nwait 1\nclick SettingsMuteToggl\n"
 			+ "click SettingsFlipControlsToggl\ndrag SettingsAugmentationSizeSlider -20 0\nclick SettingsFeedbackButton", device);
 		Assert.Contains("OpenURL: mailto:", output);

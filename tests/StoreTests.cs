@@ -5,17 +5,10 @@ public class StoreTests
 {
 	const string OpenStore = "wait 1\nclick StartButton\nwait 1\nclick MenuOldschoolGameplayButton\nwait 1\nclick UpgradeGetCreditsButton\nwait 1\n";
 
-	static string KnownDevice()
-	{
-		string device = TestKit.NewDir();
-		TestKit.Play("wait 1", device);
-		return device;
-	}
-
 	[Fact]
 	public void StoreListsItsItemsAndBuyingFailsUnpaid()
 	{
-		string output = TestKit.Play(OpenStore + "show\nclick 0004_com.example.game.noadsPurchaseItem/PurchaseButton\nwait 1\nshow", KnownDevice());
+		string output = TestKit.Play(OpenStore + "show\nclick 0004_com.example.game.noadsPurchaseItem/PurchaseButton\nwait 1\nshow", TestKit.KnownDevice());
 		string[] screens = output.Split("> show");
 		Assert.Contains("0001_com.example.game.credits1000PurchaseItem/TitelLabel: Credits1000 \n", screens[1]);
 		Assert.DoesNotContain("(Store)", screens[1]);
@@ -30,7 +23,7 @@ public class StoreTests
 	[Fact]
 	public void RestoreAppliesOwnedItemsAndUpgradeLevels()
 	{
-		string output = TestKit.Play(OpenStore + "click PurchaseRestoreButton\nwait 1\nshow", KnownDevice(), before: () =>
+		string output = TestKit.Play(OpenStore + "click PurchaseRestoreButton\nwait 1\nshow", TestKit.KnownDevice(), before: () =>
 		{
 			OpenIAB.TestMarkOwned("com.example.game.noads");
 			OpenIAB.TestMarkOwned("com.example.game.drone4");
@@ -47,14 +40,14 @@ public class StoreTests
 	[Fact]
 	public void OwnedConsumableIsNotRestored()
 	{
-		TestKit.Play(OpenStore + "click PurchaseRestoreButton\nwait 1", KnownDevice(), before: () => OpenIAB.TestMarkOwned("com.example.game.continue"));
+		TestKit.Play(OpenStore + "click PurchaseRestoreButton\nwait 1", TestKit.KnownDevice(), before: () => OpenIAB.TestMarkOwned("com.example.game.continue"));
 		Assert.False(UserManager.HasBeenPurchased("com.example.game.continue"));
 	}
 
 	[Fact]
 	public void WithoutStoreTheConnectionLabelShows()
 	{
-		string output = TestKit.Play(OpenStore + "show", KnownDevice(), before: () => OpenIAB.RunBillingSupported = false);
+		string output = TestKit.Play(OpenStore + "show", TestKit.KnownDevice(), before: () => OpenIAB.RunBillingSupported = false);
 		Assert.Contains("PurchaseConnectionLabel", output);
 		Assert.DoesNotContain("PurchaseItem", output);
 	}

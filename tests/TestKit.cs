@@ -21,7 +21,16 @@ public static class TestKit
 		return dir;
 	}
 
+	/// <summary>A device that has started the game once, so Start leads to the main menu.</summary>
+	public static string KnownDevice()
+	{
+		string device = NewDir();
+		Play("wait 1", device);
+		return device;
+	}
+
 	static Dictionary<FieldInfo, object> _initialStatics;
+	static List<object> _emptyCollections = new List<object>();
 
 	/// <summary>A copy of a static's value, so that what a run adds to a collection stays out of the next run.</summary>
 	static object Copy(object value)
@@ -47,13 +56,18 @@ public static class TestKit
 				RuntimeHelpers.RunClassConstructor(t.TypeHandle);
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
+					object value = f.GetValue(null);
 					if (!f.IsLiteral && !f.IsInitOnly)
-						_initialStatics[f] = Copy(f.GetValue(null));
+						_initialStatics[f] = Copy(value);
+					else if (f.IsInitOnly && value is IEnumerable items && !items.GetEnumerator().MoveNext() && value.GetType().GetMethod("Clear", Type.EmptyTypes) != null)
+						_emptyCollections.Add(value);
 				}
 			}
 		}
 		foreach (KeyValuePair<FieldInfo, object> initial in _initialStatics)
 			initial.Key.SetValue(null, Copy(initial.Value));
+		foreach (object collection in _emptyCollections)
+			collection.GetType().GetMethod("Clear", Type.EmptyTypes).Invoke(collection, null);
 		Host.PlayerPrefsPath = device == null ? null : Path.Combine(device, "PlayerPrefs.json");
 		Host.Reset();
 		Host.WwwBase = www ?? "http://127.0.0.1:9";

@@ -7,9 +7,7 @@ public class UpgradeTests
 	/// <summary>Opens the upgrade window on a device that has started once.</summary>
 	static void OpenUpgradeWindow(bool storeAvailable = true)
 	{
-		string device = TestKit.NewDir();
-		TestKit.Play("wait 1", device);
-		TestKit.Play("wait 1\nclick StartButton\nwait 1\nclick MenuOldschoolGameplayButton\nwait 1", device,
+		TestKit.Play("wait 1\nclick StartButton\nwait 1\nclick MenuOldschoolGameplayButton\nwait 1", TestKit.KnownDevice(),
 			before: () => OnePF.OpenIAB.RunBillingSupported = storeAvailable);
 	}
 

@@ -90,7 +90,6 @@ namespace OnePF
         /// <summary>Test hook: the player owns this SKU (listed as owned by later inventory queries).</summary>
         public static void TestMarkOwned(string sku) { _owned.Add(sku); }
         /// <summary>Test hook: nothing paid or owned, billing supported at the next init.</summary>
-        public static void TestReset() { _paid.Clear(); _owned.Clear(); RunBillingSupported = true; }
 
         static void Log(string s) { Debug.Log("OpenIAB: " + s); }
 
