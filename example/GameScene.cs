@@ -43,7 +43,7 @@ public static class GameScene
 
 		// The wormhole plays in augmented mode only (MainGameController shows it then); its particles go with it.
 		GameObject wormhole = Go("Wormhole", null, false);
-		Add<Animation>(wormhole);
+		Add<Animation>(wormhole, "clip", new AnimationClip { name = "Wormhole", length = 3f });
 		GameObject bone = Go("WormholeBone", wormhole);
 		GamePrefabs.Look(Go("WormholeMesh", bone));
 		GameObject particles = Go("WormholeParticles", wormhole, false);
