@@ -257,10 +257,8 @@ public class InterLevelScreenMediator : MonoBehaviour {
             JSONArray newFriends = response ["to"].AsArray;          
             string[] newfriendIds = new string[newFriends.Count];
             int count = 0;
-            // ToString on a JSON string node keeps its quotes, so the stored ids include quote
-            // characters.
             foreach(JSONNode userId in newFriends.Childs) {
-                newfriendIds[count] = userId.ToString();
+                newfriendIds[count] = userId.Value;
                 count++;
             }
             // The new ids are appended to the old array. Nothing removes duplicates, so
@@ -520,11 +518,11 @@ public class InterLevelScreenMediator : MonoBehaviour {
             // One second becomes 10 points per frame, so the speed depends on frame rate. timeBase
             // reaches zero, so this runs once.
             while (timeBase > TimeSpan.Zero) {
+                scr += 10;
                 _scoreValueLabel.text = scr.ToString();
                 _totalValueLabel.text = (_baseTotalScore + scr).ToString();
                 timeBase -= TimeSpan.FromSeconds(1d);
                 _timeValueLabel.text = timeBase.Minutes.ToString("00") + ":" + timeBase.Seconds.ToString("00");
-                scr += 10;
                 yield return null;
             }
 

@@ -529,7 +529,7 @@ public class UserManager
 		}
 		// If there are less than 1000 entries in the leaderboard, return the next possible rank!
 		if (highscores.Count < 1000) {
-			return highscores.Count;
+			return highscores.Count + 1;
 		}
 		return -1;
 	}	
