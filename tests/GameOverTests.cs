@@ -112,4 +112,15 @@ public class GameOverTests
 		TestKit.More("click ResultsNextButton\nwait 1");
 		Assert.Equal(total, game.Score);
 	}
+
+	[Theory]
+	[InlineData(1, "1st")]
+	[InlineData(22, "22nd")]
+	[InlineData(103, "103rd")]
+	[InlineData(4, "4th")]
+	[InlineData(111, "111th")]
+	public void RanksReadAsOrdinals(int rank, string text)
+	{
+		Assert.Equal(text, OrdinalNumber.GetString(rank));
+	}
 }
