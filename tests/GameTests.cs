@@ -112,11 +112,14 @@ public class GameTests
 	public void PauseAndEscapeOpenTheSettingsAndSelfDestructEndsTheWaveAsTimeUp()
 	{
 		MainGameController game = OpenGame();
-		string output = TestKit.More(StartWave + "wait 1\nclick PauseButton\nwait 2\nshow\nclick SettingsBackButton\nwait 1\nshow\n"
+		UIWidget shootStick = HUD.LeftJoyStick.GetComponent<UIWidget>();
+		Assert.Equal(1f, shootStick.leftAnchor.relative);
+		string output = TestKit.More(StartWave + "wait 1\nclick PauseButton\nwait 2\nshow\nclick SettingsFlipControlsToggl\nclick SettingsBackButton\nwait 1\nshow\n"
 			+ "key Escape\nwait 1\nshow\nkey Escape\nwait 1\nshow\nclick CloseButton\nwait 1\nshow");
 		string[] screens = output.Split("> show");
 		Assert.Contains("SettingsWindow(Clone)/SettingsBackButton", screens[1]);
 		Assert.DoesNotContain("HeaderTimeLabel", screens[1]);
+		Assert.Equal(0f, shootStick.leftAnchor.relative);
 		Assert.Contains("HeaderTimeLabel: 01:58", screens[2]);
 		Assert.DoesNotContain("SettingsWindow", screens[2]);
 		Assert.Contains("SettingsWindow(Clone)/SettingsBackButton", screens[3]);
