@@ -14,7 +14,7 @@ public static class SceneKit
 	static GameObject _prefabRoot;
 
 	/// <summary>Inactive holder of the scene being built; its children are prefabs and never run.</summary>
-	public static GameObject PrefabRoot
+	static GameObject PrefabRoot
 	{
 		get
 		{

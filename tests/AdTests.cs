@@ -9,7 +9,7 @@ public class AdTests
 	[InlineData(true)]
 	public void TryAgainShowsTheInterstitialUnlessNoAdsIsBoughtThenReloadsTheGame(bool noAds)
 	{
-		TestKit.Play(GameOverTests.ToGame, GameOverTests.KnownDevice());
+		TestKit.Play(GameOverTests.ToGame, TestKit.KnownDevice(name: "Me"));
 		if (noAds)
 			UserManager.SetPurchased("com.example.game.noads");
 		string output = TestKit.More(EndGame + "show\nclick ResultsNextButton\nwait 0.5\nshow\nwait 1\nshow");
@@ -29,7 +29,7 @@ public class AdTests
 	[InlineData("later", "RemindMe")]
 	public void RecordTakesANameAndTheNextAdBreakAsksForARating(string answer, string choice)
 	{
-		TestKit.Play(GameOverTests.ToGame, GameOverTests.KnownDevice());
+		TestKit.Play(GameOverTests.ToGame, TestKit.KnownDevice(name: "Me"));
 		MainGameController.Instance.Score = 700;
 		string output = TestKit.More(EndGame + "show\nclick ResultsNextButton\nwait 2\nshow\ntype HighScoreNameLabel Bob\nclick HighScoreOkButton\nwait 6\n"
 			+ "rate " + answer + "\nclick ResultsNextButton\nwait 1\nshow");

@@ -9,7 +9,7 @@ public class FacebookTests
 	/// <summary>Ends a game of 5000 points and 200 credits whose last wave made 1234 points and 40 credits; the results show.</summary>
 	static void GameOverResults()
 	{
-		TestKit.Play(GameOverTests.ToGame, GameOverTests.KnownDevice());
+		TestKit.Play(GameOverTests.ToGame, TestKit.KnownDevice(name: "Me"));
 		MainGameController.Instance.Score = 3766;
 		MainGameController.Instance.Credits = 160;
 		TestKit.More(GameOverTests.StartWave);
@@ -60,7 +60,7 @@ public class FacebookTests
 	[Fact]
 	public void FriendsInvitedEarlierInTheGameAreLeftOutOfTheNextRequest()
 	{
-		TestKit.Play(GameOverTests.ToGame + GameOverTests.StartWave, GameOverTests.KnownDevice());
+		TestKit.Play(GameOverTests.ToGame + GameOverTests.StartWave, TestKit.KnownDevice(name: "Me"));
 		GameOverTests.ClearWave();
 		TestKit.More("wait 12\nfacebook friends 11 12\n" + Invite + "\nclick ResultsNextButton\nwait 2");
 		GameOverTests.ClearWave();

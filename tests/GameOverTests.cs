@@ -8,28 +8,13 @@ public class GameOverTests
 		+ "release ShootJoystick\nrelease SteerJoystick\nwait 0.5\n";
 	public const string SelfDestruct = "click CloseButton\nclick InfoOkButton\nwait 7\n";
 
-	/// <summary>A device that has started once (so Start leads to the menu), with a high score when one is given.</summary>
-	public static string KnownDevice(string server = null, int highScore = 0)
-	{
-		string device = TestKit.NewDir();
-		TestKit.Play("wait 1", device, server);
-		UserManager.ScreenName = "Me";
-		if (highScore > 0)
-			UserManager.NewScoreAchieved(highScore);
-		return device;
-	}
-
 	/// <summary>A Parse store whose all-time table is Me 1000 (the device returned), Ann 800, Bob 300.</summary>
 	static string Leaderboard(out string device)
 	{
 		string server = TestKit.NewDir();
-		foreach (var (name, score) in new[] { ("Ann", 800), ("Bob", 300) })
-		{
-			TestKit.Play("", TestKit.NewDir(), server);
-			UserManager.ScreenName = name;
-			UserManager.NewScoreAchieved(score);
-		}
-		device = KnownDevice(server, 1000);
+		TestKit.KnownDevice(server, "Ann", 800);
+		TestKit.KnownDevice(server, "Bob", 300);
+		device = TestKit.KnownDevice(server, "Me", 1000);
 		return server;
 	}
 
@@ -79,7 +64,7 @@ public class GameOverTests
 	{
 		string device = null;
 		string server = leaderboard ? Leaderboard(out device) : null;
-		TestKit.Play(ToGame, device ?? KnownDevice(), server);
+		TestKit.Play(ToGame, device ?? TestKit.KnownDevice(name: "Me"), server);
 		MainGameController.Instance.Score = 100;
 		string output = TestKit.More(SelfDestruct + "show");
 		Assert.Contains("GameOverReasonLabel: Time is up!", output);
@@ -96,7 +81,7 @@ public class GameOverTests
 	[InlineData(2, "+2")]
 	public void ClearedWaveAddsTheTimeBonusAndTheMultiplier(int friends, string creditsBonus)
 	{
-		TestKit.Play(ToGame, KnownDevice());
+		TestKit.Play(ToGame, TestKit.KnownDevice(name: "Me"));
 		MainGameController game = MainGameController.Instance;
 		game.Score = 5000;
 		TestKit.More(StartWave);

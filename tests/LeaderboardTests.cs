@@ -9,23 +9,6 @@ public class LeaderboardTests
 {
 	const string OpenLeaderboard = "wait 1\nclick StartButton\nwait 1\nclick MenuLeaderboardButton\nwait 1\n";
 
-	/// <summary>Plays once on a new device against the server and scores.</summary>
-	static void Player(string server, string name, int score)
-	{
-		TestKit.Play("", TestKit.NewDir(), server);
-		UserManager.ScreenName = name;
-		UserManager.NewScoreAchieved(score);
-	}
-
-	static string LocalDevice(string server, int score)
-	{
-		string device = TestKit.NewDir();
-		TestKit.Play("", device, server);
-		UserManager.ScreenName = "Me";
-		UserManager.NewScoreAchieved(score);
-		return device;
-	}
-
 	/// <summary>The rows of the screen printed last: rank, name and score.</summary>
 	static string[] Rows(string output)
 	{
@@ -37,15 +20,15 @@ public class LeaderboardTests
 	public void TodayAndAllTimeTablesAreRankedWithTheLocalPlayerMarked()
 	{
 		string server = TestKit.NewDir();
-		Player(server, "Ann", 300);
-		Player(server, "Bob", 100);
-		Player(server, "Old", 400);
+		TestKit.KnownDevice(server, "Ann", 300);
+		TestKit.KnownDevice(server, "Bob", 100);
+		TestKit.KnownDevice(server, "Old", 400);
 		// Old last played two days ago, so only the all-time table has Old.
 		string users = Path.Combine(server, "_User.json");
 		string twoDaysAgo = DateTime.UtcNow.AddDays(-2).ToString("o");
 		File.WriteAllText(users, Regex.Replace(File.ReadAllText(users),
 			"(\"screenName\": \"Old\"[^}]*?\"updatedAt\": \\{\\s*\"__type\": \"Date\",\\s*\"iso\": \")[^\"]*", "${1}" + twoDaysAgo, RegexOptions.Singleline));
-		string device = LocalDevice(server, 200);
+		string device = TestKit.KnownDevice(server, "Me", 200);
 
 		string output = TestKit.Play(OpenLeaderboard + "show\nclick ToplistSwitchBoardButton\nwait 1\nshow", device, server);
 		string[] screens = output.Split("> show");
@@ -70,8 +53,8 @@ public class LeaderboardTests
 	{
 		string server = TestKit.NewDir();
 		for (int i = 1; i <= 40; i++)
-			Player(server, "P" + i, 1000 - i);
-		string device = LocalDevice(server, 10);
+			TestKit.KnownDevice(server, "P" + i, 1000 - i);
+		string device = TestKit.KnownDevice(server, "Me", 10);
 		string[] rows = Rows(TestKit.Play(OpenLeaderboard + "show", device, server));
 		Assert.Equal("1 P1", rows[0]);
 		Assert.Equal("15 P15", rows[14]);
@@ -86,8 +69,8 @@ public class LeaderboardTests
 	{
 		string server = TestKit.NewDir();
 		for (int i = 1; i <= 20; i++)
-			Player(server, "P" + i, 1000 - 2 * i);
-		string device = LocalDevice(server, 991);
+			TestKit.KnownDevice(server, "P" + i, 1000 - 2 * i);
+		string device = TestKit.KnownDevice(server, "Me", 991);
 		string[] rows = Rows(TestKit.Play(OpenLeaderboard + "show", device, server));
 		Assert.Equal("5 Me", rows[4]);
 		Assert.Equal("19 P18", rows.Last());

@@ -21,11 +21,18 @@ public static class TestKit
 		return dir;
 	}
 
-	/// <summary>A device that has started the game once, so Start leads to the main menu.</summary>
-	public static string KnownDevice()
+	/// <summary>
+	/// A device that has started the game once (so Start leads to the main menu), against the server
+	/// when one is given, with that screen name and a score when given.
+	/// </summary>
+	public static string KnownDevice(string server = null, string name = null, int score = 0)
 	{
 		string device = NewDir();
-		Play("wait 1", device);
+		Play("wait 1", device, server);
+		if (name != null)
+			UserManager.ScreenName = name;
+		if (score > 0)
+			UserManager.NewScoreAchieved(score);
 		return device;
 	}
 
