@@ -11,7 +11,8 @@ public class FollowShipCameraController : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         camera.fieldOfView = _cameraFov;
-        _lerpTarget = MainGameController.Instance.PlayField.transform.position;
+        // The play field's centre in its own space, like the targets Update eases to.
+        _lerpTarget = Vector3.zero;
     }
 	
 	// Update is called once per frame

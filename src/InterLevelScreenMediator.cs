@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Collections.Generic;
 using SimpleJSON;
 using Facebook;
@@ -214,8 +215,10 @@ public class InterLevelScreenMediator : MonoBehaviour {
             JSONNode response = JSON.Parse(result.Text);
 
             JSONNode bd = response ["birthday"];
-            if (bd != null) {
-                DateTime birthday = DateTime.Parse(bd);
+            DateTime birthday;
+            // Facebook gives MM/DD/YYYY, or only YYYY or MM/DD when the user hides a part; a year
+            // alone counts from 1 January, and month and day alone give no age.
+            if (bd != null && DateTime.TryParseExact(bd.Value, new[] { "MM/dd/yyyy", "yyyy" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out birthday)) {
                 // Age in whole years from 365-day years, so it can be a few days off near a
                 // birthday.
                 int age = (int)((DateTime.Now - birthday).TotalDays / 365);
@@ -365,13 +368,13 @@ public class InterLevelScreenMediator : MonoBehaviour {
         int creditsBase = int.Parse(_creditsValueLabel.text);
         int scoreBase = int.Parse(_scoreValueLabel.text);
         float multiplier = FacebookMultiplier;
-        // Strips the trailing "x" from "1.00 x" so it can be parsed. This depends on the current
-        // culture accepting "." as the decimal point.
-        float multiplierBase = float.Parse(_multiplierValueLabel.text.Replace('x',' '));
+        // Strips the trailing "x" from "1.00 x" so it can be parsed. The label is always written
+        // with "." as the decimal point, whatever the device's culture.
+        float multiplierBase = float.Parse(_multiplierValueLabel.text.Replace('x',' '), CultureInfo.InvariantCulture);
 
         // Every WaveGroupSize-th completed wave after the first plays the credit-multiplier
-        // animation before the buttons appear.
-        bool isCreditsUpgradeWave = !_isGameOverScreen && MainGameController.Instance.Wave > 1 && MainGameController.Instance.Wave % MainGameController.Instance.WaveGroupSize == 0;
+        // animation before the buttons appear, once: a rerun finds the credit icon already shown.
+        bool isCreditsUpgradeWave = !_isGameOverScreen && MainGameController.Instance.Wave > 1 && MainGameController.Instance.Wave % MainGameController.Instance.WaveGroupSize == 0 && !_creditAnimGo.activeSelf;
         
         if (!isCreditsUpgradeWave) {
             _nextButton.gameObject.SetActive(true);
@@ -564,7 +567,7 @@ public class InterLevelScreenMediator : MonoBehaviour {
                 time += RealTime.deltaTime;
                 float frac = time / countTime;
                 float mult = multiplierBase + (frac * (multiplier - multiplierBase));
-                _multiplierValueLabel.text = mult.ToString("0.00") + " x";
+                _multiplierValueLabel.text = mult.ToString("0.00", CultureInfo.InvariantCulture) + " x";
                 // The bonus is the part beyond the base credits: 20 credits at 1.06 give 21 - 20 =
                 // +1.
                 int newCreditsBonus = (int)((mult) * _levelCredits) - _levelCredits;

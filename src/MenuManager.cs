@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using UnityEngine;
 
 /// <summary>
@@ -83,6 +84,8 @@ public class MenuManager : MonoBehaviour
 	/// </summary>
 	private Stack<GameObject> _errorStack = new Stack<GameObject>();
 
+	private int _mainThreadId;
+
     /// <summary>
     /// Read by ShowMainMenu to decide which back history to rebuild.
     /// </summary>
@@ -127,13 +130,19 @@ public class MenuManager : MonoBehaviour
 	private void Awake()
 	{
 		Instance = this;
+		_mainThreadId = Thread.CurrentThread.ManagedThreadId;
 		Application.targetFrameRate = 30;
 	}
 
 	private void OnEnable()
 	{
 		Application.RegisterLogCallback(HandleLog);
-		Application.RegisterLogCallbackThreaded(HandleLog);
+		// Logs of other threads are handed to the main thread, which opens their pop-up; the main
+		// thread's own logs come through the callback above only.
+		Application.RegisterLogCallbackThreaded((logString, stackTrace, type) => {
+			if (Thread.CurrentThread.ManagedThreadId != _mainThreadId)
+				Loom.QueueOnMainThread(() => { if (this != null) HandleLog(logString, stackTrace, type); });
+		});
 		DebugLog.Log("Exception Logging Ready.");
 		// Subscribed here and removed in OnDisable so the handler is attached only while enabled.
 		AdManager.Instance.bannerAdVisibilityDidChange += OnBannerAdVisibilityDidChange;
@@ -141,6 +150,8 @@ public class MenuManager : MonoBehaviour
 
 	private void OnDisable()
 	{
+		Application.RegisterLogCallback(null);
+		Application.RegisterLogCallbackThreaded(null);
 		AdManager.Instance.bannerAdVisibilityDidChange -= OnBannerAdVisibilityDidChange;
 	}
 

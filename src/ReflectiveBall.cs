@@ -49,6 +49,12 @@ public class ReflectiveBall : MonoBehaviour {
 		renderer.sharedMaterial.SetTexture("_Cube", _cubeMapRT);
 	}
 
+	void OnDestroy() {
+		// The camera object and the render texture were made at runtime, so they go with the ball.
+		Destroy(_cubeMapCameraGO);
+		Destroy(_cubeMapRT);
+	}
+
 	/// <summary>
 	/// Late update we update the cube map position and the faces that need updating
 	/// </summary>

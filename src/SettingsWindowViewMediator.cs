@@ -104,8 +104,8 @@ public class SettingsWindowViewMediator : WindowViewMediatorBase {
 		feedback += "Supported Render Target Count: " + SystemInfo.supportedRenderTargetCount.ToString() + "\n";
 		feedback += "Graphics Shader Level: " + SystemInfo.graphicsShaderLevel.ToString() + "\n";
 		
-		// The body is appended unencoded, so its newlines and spaces go into the mailto URL as
-		// they are.
-		Application.OpenURL("mailto:support@gamestudio.example?subject=Asteroids AR Feedback&body="+ feedback);
+		// The subject and body are URL-escaped, so spaces, newlines and device strings survive the
+		// mailto URL.
+		Application.OpenURL("mailto:support@gamestudio.example?subject=Asteroids%20AR%20Feedback&body="+ System.Uri.EscapeDataString(feedback));
 	}
 }

@@ -128,6 +128,7 @@ public class ShipUpgradeManager : MonoBehaviour
 	public void UnregisterAll()
 	{
 		_upgrades.Clear();
+		_powerUpTimes.Clear();
 	}
 	
 	/// <summary>

@@ -84,6 +84,9 @@ public class TimeTrail : MonoBehaviour {
 
     void Start() {
         lastPosition = transform.position;
+        // OnEnable runs first and has already made the trail object.
+        if (o != null)
+            return;
         o = new GameObject("Trail");
         // Detached and set to identity, so the world-space vertices written to the mesh render
         // where they are.

@@ -155,7 +155,7 @@ public class ToplistWindowViewMediator : WindowViewMediatorBase
 			{
 				// A "......" row marks skipped entries between the top block and the player's
 				// neighbourhood.
-				if(localUserIndex > top20Scroll + _scoreWindow)
+				if(localUserIndex > top20Scroll + _scoreWindow + 1)
 				{
 					AddItem(new LeaderboardScoreVO(-1, -1, "......", false));
 				}
@@ -181,9 +181,13 @@ public class ToplistWindowViewMediator : WindowViewMediatorBase
 				// The user isn't at all in the toplist (e.g. because he just started to play)
 				// But still show the bottom _scoreWindow scores below the 'Top20'
 				// assuming he is at the very end
-				if(top20Scroll < (leaderboardScores.Count - _scoreWindow -1))
+				// The "......" row shows only when entries are skipped before the bottom rows.
+				if(top20Scroll < leaderboardScores.Count - 1)
 				{
-					AddItem(new LeaderboardScoreVO(-1, -1, "......", false));
+					if(top20Scroll + 1 < leaderboardScores.Count - _scoreWindow - 1)
+					{
+						AddItem(new LeaderboardScoreVO(-1, -1, "......", false));
+					}
 					
 					i = Mathf.Max(top20Scroll + 1, leaderboardScores.Count - _scoreWindow - 1);
 					for (; i < leaderboardScores.Count; i++)

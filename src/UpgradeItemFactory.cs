@@ -50,6 +50,9 @@ public class UpgradeItemFactory : MonoBehaviour{
 		{
 			i++;
 			int currentLevel = UserManager.GetCurrentUpgradeLevel(upgrade._identifier);
+			// Buying raises the max unlocked level, so the next level and its price follow that
+			// level, not the chosen current one.
+			int maxLevel = UserManager.GetMaxUnlockedUpgradeLevel(upgrade._identifier);
 			// A stored level beyond the last defined level is logged and that upgrade left out.
 			if(currentLevel > upgrade._upgradeLevels.Count -1)
 			{
@@ -69,15 +72,15 @@ public class UpgradeItemFactory : MonoBehaviour{
 			upgradeItemData._currentLevelDescription = upgrade._upgradeLevels[currentLevel]._description;
 			// At the final level there is no next step, so price stays 0 and the next description
 			// "-".
-			upgradeItemData._hasNext = upgrade._upgradeLevels.Count > currentLevel + 1;
+			upgradeItemData._hasNext = upgrade._upgradeLevels.Count > maxLevel + 1;
 			upgradeItemData._price = 0;
 			upgradeItemData._nextLevelDescription = "-";
 			if(upgradeItemData._hasNext)
 			{
-				upgradeItemData._price = upgrade._upgradeLevels[currentLevel + 1]._price;
-				upgradeItemData._nextLevelDescription = upgrade._upgradeLevels[currentLevel + 1]._description;
-				upgradeItemData._isIAP = upgrade._upgradeLevels[currentLevel + 1]._realCurrency;
-				upgradeItemData._iAPIdentifier = upgrade._upgradeLevels[currentLevel + 1]._iapIdentifier;
+				upgradeItemData._price = upgrade._upgradeLevels[maxLevel + 1]._price;
+				upgradeItemData._nextLevelDescription = upgrade._upgradeLevels[maxLevel + 1]._description;
+				upgradeItemData._isIAP = upgrade._upgradeLevels[maxLevel + 1]._realCurrency;
+				upgradeItemData._iAPIdentifier = upgrade._upgradeLevels[maxLevel + 1]._iapIdentifier;
 				// The IAP price string is only fetched when a next level exists.
 				upgradeItemData._iAPprice = IAPManager.Instance.GetPriceString(upgradeItemData._iAPIdentifier);
 			}

@@ -562,18 +562,21 @@ public class UserManager
 		                // Results were successfully found. Create the 24 hours table.
 		                IEnumerable<ParseUser> results = t.Result;
 
-						_24HourHighScoreList = new List<LeaderboardScoreVO>(1000);
+						// Filled here and handed to the main thread whole, since the main thread reads
+						// and updates the table after each game.
+						List<LeaderboardScoreVO> highScoreList = new List<LeaderboardScoreVO>(1000);
 		                int leaderboardPosition = 1;
 						foreach (ParseUser user in results) {
 							int userscore = user.Get<int>(_score24HoursKey);
 							int leaderboardPositionTemp = leaderboardPosition;
 							string screenname = user.Get<string>(_screenNameKey);
-							bool isLocalUser = user.ObjectId == ParseUser.CurrentUser.ObjectId;
+							bool isLocalUser = ParseUser.CurrentUser != null && user.ObjectId == ParseUser.CurrentUser.ObjectId;
 							
-							_24HourHighScoreList.Add(new LeaderboardScoreVO(userscore, leaderboardPositionTemp, screenname, isLocalUser));
+							highScoreList.Add(new LeaderboardScoreVO(userscore, leaderboardPositionTemp, screenname, isLocalUser));
 							leaderboardPosition++;
 						}
-						DebugLog.Log("Retrieving 24 Hours High Scores successful! " + _24HourHighScoreList.Count.ToString() + " entries.");
+						Loom.QueueOnMainThread(() => _24HourHighScoreList = highScoreList);
+						DebugLog.Log("Retrieving 24 Hours High Scores successful! " + highScoreList.Count.ToString() + " entries.");
 		            }
 				} catch (Exception e) {
 		         	DebugLog.Log("Failed to retrieve 24 Hours High Scores. Reason: " + e.Message);
@@ -608,18 +611,19 @@ public class UserManager
 		                // Results were successfully found.
 		                IEnumerable<ParseUser> results = t.Result;
 						// Then Create Alltime highscores
-						_allTimeHighScoreList = new List<LeaderboardScoreVO>(1000);
+						List<LeaderboardScoreVO> highScoreList = new List<LeaderboardScoreVO>(1000);
 		                int leaderboardPosition = 1;
 						foreach (ParseUser user in results) {
 							int userwaves = user.Get<int>(_highScoreKey);
 							int leaderboardPositionTemp = leaderboardPosition;
 							string screenname = user.Get<string>(_screenNameKey);
-							bool isLocalUser = user.ObjectId == ParseUser.CurrentUser.ObjectId;
+							bool isLocalUser = ParseUser.CurrentUser != null && user.ObjectId == ParseUser.CurrentUser.ObjectId;
 							
-							_allTimeHighScoreList.Add(new LeaderboardScoreVO(userwaves, leaderboardPositionTemp, screenname, isLocalUser));
+							highScoreList.Add(new LeaderboardScoreVO(userwaves, leaderboardPositionTemp, screenname, isLocalUser));
 							leaderboardPosition++;
 						}
-						DebugLog.Log("Retrieving Alltime High Scores successful! " + _allTimeHighScoreList.Count.ToString() + " entries.");
+						Loom.QueueOnMainThread(() => _allTimeHighScoreList = highScoreList);
+						DebugLog.Log("Retrieving Alltime High Scores successful! " + highScoreList.Count.ToString() + " entries.");
 		            }
 				} catch (Exception e) {
 		         	DebugLog.Log("Failed to retrieve alltime Highscores. Reason: " + e.Message);
@@ -655,6 +659,10 @@ public class UserManager
 			if (_userData == null)
 			{
 				DebugLog.Log("Failed to deserialize. Returned type differs");
+				// Starts over with default data, so the game can still load.
+				_userData = new UserVO();
+				Credits = 0;
+				_userData._highScore = -13;
 			}
 		} 
 		else 
@@ -777,11 +785,17 @@ public class UserManager
 	}
 	
 	private static void LogParseException(AggregateException exp) {
+		// A cancelled task has no exception to log.
+		if (exp == null) {
+			return;
+		}
 		foreach (Exception error in exp.InnerExceptions)
 		{
-		    ParseException parseException = (ParseException)error;
-			DebugLog.Log("Error message " + parseException.Message);
-			DebugLog.Log("Error code: " + parseException.Code);
+		    ParseException parseException = error as ParseException;
+			DebugLog.Log("Error message " + error.Message);
+			if (parseException != null) {
+				DebugLog.Log("Error code: " + parseException.Code);
+			}
 		}
 	}
 	

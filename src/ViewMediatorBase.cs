@@ -21,16 +21,24 @@ public class ViewMediatorBase : MonoBehaviour {
 	}
 
 	bool _closed = false;
+	IEnumerator _closeFade;
 
 	public virtual void Close(bool destroy = false) {
 		// Set before fading so clicks during the fade-out are ignored.
 		_closed = true;
 
-		StartCoroutine(Fade(_fadeDuration, 0.0f, true, destroy));
+		IEnumerator fade = Fade(_fadeDuration, 0.0f, true, destroy);
+		// Show stops a fade-out that would deactivate the view; one that destroys it goes on.
+		_closeFade = destroy ? null : fade;
+		StartCoroutine(fade);
 	}
 
 	public virtual void Show() {
 		_closed = false;
+		// A fade-out still running would hide the view again when it ends.
+		if (_closeFade != null) {
+			StopCoroutine(_closeFade);
+		}
 
 		gameObject.SetActive(true);
 		// Skips the fade when the view is already fully visible.

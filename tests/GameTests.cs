@@ -106,6 +106,9 @@ public class GameTests
 		output = TestKit.More("wait 4.5\nshow");
 		Assert.Equal(4, gun.Level);
 		Assert.DoesNotContain("CounterMainGunLabel", output);
+
+		ShipUpgradeManager.Instance.UnregisterAll();
+		Assert.DoesNotContain("Exception", TestKit.More("wait 0.1"));
 	}
 
 	[Fact]
@@ -286,7 +289,11 @@ public class GameTests
 		MainGameController game = OpenGame();
 		SceneKit.Set(game, "_wave", 5);
 		game.ShowScoreResults();
-		Assert.Contains("ResultsCreditUpCounter: 2x", TestKit.More("wait 4\nshow"));
+		string[] screens = TestKit.More("wait 10\nshow\nfacebook friends 11\nclick ResultsIncreaseMultiplierButton\nwait 0.1\n"
+			+ "click InfoOkButton\nwait 1.5\nshow").Split("> show");
+		Assert.Contains("ResultsCreditUpCounter: 2x", screens[1]);
+		// After an invite only the multiplier step plays again.
+		Assert.Contains("ResultsMultiplierValueLabel: 1.03 x", screens[2]);
 	}
 
 	[Fact]

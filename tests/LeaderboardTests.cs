@@ -64,6 +64,31 @@ public class LeaderboardTests
 		Assert.Equal(32, rows.Length);
 	}
 
+	/// <summary>With the player absent (no score) or right below the rows after the top block, nothing is skipped.</summary>
+	[Theory]
+	[InlineData(20, 0, 20)]
+	[InlineData(30, 10, 31)]
+	public void TablesWithNothingSkippedShowEveryRowWithoutADottedRow(int players, int myScore, int rows)
+	{
+		string server = TestKit.NewDir();
+		for (int i = 1; i <= players; i++)
+			TestKit.KnownDevice(server, "P" + i, 1000 - i);
+		string device = TestKit.KnownDevice(server, "Me", myScore);
+		string[] shown = Rows(TestKit.Play(OpenLeaderboard + "show", device, server));
+		Assert.Equal(Enumerable.Range(1, rows).Select(r => r.ToString()), shown.Select(r => r.Split(' ')[0]));
+	}
+
+	[Fact]
+	public void TablesLoadWhenTheLoginFails()
+	{
+		string server = TestKit.NewDir();
+		TestKit.KnownDevice(server, "Ann", 300);
+		string device = TestKit.KnownDevice(TestKit.NewDir(), "Me", 200);
+		string output = TestKit.Play(OpenLeaderboard + "show", device, server);
+		Assert.Contains("Parse Login failed!", output);
+		Assert.Equal(new[] { "1 Ann" }, Rows(output));
+	}
+
 	[Fact]
 	public void LocalPlayerNearTheTopGetsTheRowsAfterThem()
 	{

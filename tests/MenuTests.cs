@@ -87,8 +87,8 @@ public class MenuTests
 		string device = TestKit.KnownDevice();
 		string output = TestKit.Play("wait 1\nclick StartButton\nwait 1\nclick MenuSettingsButton\nwait 1\nclick SettingsMuteToggl\n"
 			+ "click SettingsFlipControlsToggl\ndrag SettingsAugmentationSizeSlider -20 0\nclick SettingsFeedbackButton", device);
-		Assert.Contains("OpenURL: mailto:", output);
-		Assert.Contains("Device Model: " + SystemInfo.deviceModel, output);
+		Assert.Contains("OpenURL: mailto:support@gamestudio.example?subject=Asteroids%20AR%20Feedback&body=", output);
+		Assert.Contains("%0ADevice%20Model%3A%20" + System.Uri.EscapeDataString(SystemInfo.deviceModel) + "%0A", output);
 		Assert.Equal(0f, AudioListener.volume);
 
 		TestKit.Play("wait 1", device);
@@ -96,6 +96,26 @@ public class MenuTests
 		Assert.True(UserManager.FlipControls);
 		Assert.Equal(0.3f, UserManager.AugmentationSize, 3);
 		Assert.Equal(0f, AudioListener.volume);
+	}
+
+	[Fact]
+	public void GoingBackWhileTheMenuFadesOutShowsItAgain()
+	{
+		string output = TestKit.Play("wait 1\nclick StartButton\nwait 1\nclick MenuSettingsButton\nwait 0.1\nclick SettingsBackButton\nwait 1\nshow",
+			TestKit.KnownDevice());
+		Assert.Contains("MainMenuWindow(Clone)/MenuSettingsButton", output.Split("> show")[1]);
+	}
+
+	[Fact]
+	public void ErrorsOfOtherThreadsShowOnTheMainThreadAndAGoneMenuShowsNone()
+	{
+		TestKit.Play("wait 1");
+		System.Threading.Tasks.Task.Run(() => Debug.LogError("background problem")).Wait();
+		Assert.Contains("background problem\\n---\\n", TestKit.More("wait 0.1\nshow"));
+
+		Object.DestroyImmediate(MenuManager.Instance);
+		Debug.LogError("late problem");
+		Assert.DoesNotContain("late problem", TestKit.More("wait 0.1\nshow"));
 	}
 
 	[Fact]

@@ -44,6 +44,18 @@ public class PlayerRecordTests
 	}
 
 	[Fact]
+	public void UnreadableSavedDataStartsOverWithDefaults()
+	{
+		string device = TestKit.NewDir();
+		File.WriteAllText(Path.Combine(device, "PlayerPrefs.json"), "{\"UserData\": \"AAEAAAD/////AQAAAAAAAAAMAgAAAA==\"}");
+		string output = TestKit.Play("wait 2\nshow", device);
+		Assert.DoesNotContain("NullReferenceException", output);
+		Assert.Contains("StatusCorner(Clone)/StatusCreditsLabel: 0", output);
+		Assert.Contains("StartScreenWindow(Clone)/StartButton", output);
+		Assert.Equal(0, UserManager.HighScore);
+	}
+
+	[Fact]
 	public void WithoutServerTheRecordStillSavesLocally()
 	{
 		string device = TestKit.NewDir();

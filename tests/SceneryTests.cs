@@ -33,6 +33,7 @@ public class SceneryTests
 		RenderTexture cube = (RenderTexture)ball.renderer.sharedMaterial.GetTexture("_Cube");
 		Assert.True(cube.isCubemap);
 		Assert.Equal(ball.transform.position, GameObject.Find("sphereReflectionCamera").transform.position);
+		Assert.Equal(Object.FindObjectsOfType<TimeTrail>().Length, Host.AllObjects().Count(go => go.name == "Trail"));
 	}
 
 	[Fact]

@@ -60,6 +60,13 @@ public class UpgradeTests
 		Assert.Equal(1, ActiveMenuDrones());
 		TestKit.More("click 0003_DroneUpgradeItem/MinusButton\nclick 0003_DroneUpgradeItem/MinusButton");
 		Assert.Equal(0, UserManager.GetCurrentUpgradeLevel("Drone"));
+
+		// Buying unlocks the level after the highest unlocked one, at that level's price.
+		UserManager.Credits = 10000;
+		output = TestKit.More(Reopen + "click 0003_DroneUpgradeItem/UpgradeButton\nwait 1\nshow\nclick InfoOkButton\nwait 1");
+		Assert.Contains("InfoTextLabel: This upgrade costs 6000 credits, would you like to continue?", output);
+		Assert.Equal(4000, UserManager.Credits);
+		Assert.Equal(3, UserManager.GetMaxUnlockedUpgradeLevel("Drone"));
 	}
 
 	[Theory]

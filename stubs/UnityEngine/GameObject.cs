@@ -1,4 +1,5 @@
-// Stand-in for Unity 4's GameObject: name, tag, layer, active state, components, hierarchy lookups and SendMessage.
+// Stand-in for Unity 4's GameObject: name, tag, layer, active state, components, hierarchy lookups and SendMessage;
+// as in Unity, one is made only on the main thread.
 using System;
 using System.Collections.Generic;
 
@@ -15,6 +16,8 @@ namespace UnityEngine
 
 		public GameObject(string name, params Type[] components)
 		{
+			if (Environment.CurrentManagedThreadId != Debug.mainThread)
+				throw new InvalidOperationException("Internal_CreateGameObject can only be called from the main thread.");
 			this.name = name ?? "New Game Object";
 			transform = new Transform();
 			Attach(transform);
