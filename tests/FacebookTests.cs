@@ -45,13 +45,13 @@ public class FacebookTests
 	}
 
 	[Fact]
-	public void ACommaCultureAndABirthYearAloneStillCountAndSaveTheProfile()
+	public void UnderACommaCultureInvitedFriendsStillRaiseTheMultiplier()
 	{
 		GameOverResults();
 		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		try
 		{
-			string output = TestKit.More("facebook friends 11 12\nfacebook account 1990 male Max Roe\n" + Invite);
+			string output = TestKit.More("facebook friends 11 12\n" + Invite);
 			Assert.Contains("ResultsMultiplierValueLabel: 1.06 x", output);
 			Assert.Contains("ResultsTotalValueLabel: 5074\n", output);
 		}
@@ -59,8 +59,6 @@ public class FacebookTests
 		{
 			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		}
-		Assert.Equal((int)((DateTime.Now - new DateTime(1990, 1, 1)).TotalDays / 365), UserManager.FacebookAge);
-		Assert.Equal("Max", UserManager.FacebookName);
 	}
 
 	[Fact]

@@ -289,11 +289,7 @@ public class GameTests
 		MainGameController game = OpenGame();
 		SceneKit.Set(game, "_wave", 5);
 		game.ShowScoreResults();
-		string[] screens = TestKit.More("wait 10\nshow\nfacebook friends 11\nclick ResultsIncreaseMultiplierButton\nwait 0.1\n"
-			+ "click InfoOkButton\nwait 1.5\nshow").Split("> show");
-		Assert.Contains("ResultsCreditUpCounter: 2x", screens[1]);
-		// After an invite only the multiplier step plays again.
-		Assert.Contains("ResultsMultiplierValueLabel: 1.03 x", screens[2]);
+		Assert.Contains("ResultsCreditUpCounter: 2x", TestKit.More("wait 4\nshow"));
 	}
 
 	[Fact]

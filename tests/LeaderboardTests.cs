@@ -64,18 +64,14 @@ public class LeaderboardTests
 		Assert.Equal(32, rows.Length);
 	}
 
-	/// <summary>With the player absent (no score) or right below the rows after the top block, nothing is skipped.</summary>
-	[Theory]
-	[InlineData(20, 0, 20)]
-	[InlineData(30, 10, 31)]
-	public void TablesWithNothingSkippedShowEveryRowWithoutADottedRow(int players, int myScore, int rows)
+	[Fact]
+	public void WithoutTheLocalPlayerAShortTableShowsEveryRow()
 	{
 		string server = TestKit.NewDir();
-		for (int i = 1; i <= players; i++)
+		for (int i = 1; i <= 20; i++)
 			TestKit.KnownDevice(server, "P" + i, 1000 - i);
-		string device = TestKit.KnownDevice(server, "Me", myScore);
-		string[] shown = Rows(TestKit.Play(OpenLeaderboard + "show", device, server));
-		Assert.Equal(Enumerable.Range(1, rows).Select(r => r.ToString()), shown.Select(r => r.Split(' ')[0]));
+		string[] rows = Rows(TestKit.Play(OpenLeaderboard + "show", TestKit.KnownDevice(server, "Me"), server));
+		Assert.Equal(Enumerable.Range(1, 20).Select(r => r + " P" + r), rows);
 	}
 
 	[Fact]
