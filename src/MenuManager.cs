@@ -123,7 +123,7 @@ public class MenuManager : MonoBehaviour
 			// with activeHeight 1080 gives 100/1920*1080 = 56.25, which truncates to 56.
 			int currentBannerHeight = AdManager.Instance.CurrentBannerHeight;
 			int activeHeight = UIRoot.list[0].activeHeight;
-			return (int)((float)currentBannerHeight / (float)Screen.height * (float)activeHeight);
+			return (int)((float)currentBannerHeight / Screen.height * activeHeight);
 		}
 	}
 
@@ -189,8 +189,8 @@ public class MenuManager : MonoBehaviour
 	{
 		// The status corner is created before any window, so UpdateStatusCorner can anchor it
 		// during GoToWindow.
-		GameObject gameObject = NGUITools.AddChild(UIRoot.list[0].gameObject, _statusCornerPrefab);
-		_statusCornerWidget = gameObject.GetComponent<UIWidget>();
+		GameObject statusCorner = NGUITools.AddChild(UIRoot.list[0].gameObject, _statusCornerPrefab);
+		_statusCornerWidget = statusCorner.GetComponent<UIWidget>();
 		// Rebuilds the back history. Earlier windows are pushed hidden so only the last is shown,
 		// and GoBack can step back through them.
 		if (NextWindowToNavigateTo == WindowType.PurchaseWindow)
@@ -242,10 +242,9 @@ public class MenuManager : MonoBehaviour
 	{
 		// With dontclosefirst true, a single remaining window is never popped. With false, the
 		// last one can be.
-		if (_windows.Count > ((!dontclosefirst) ? 0 : 1))
+		if (_windows.Count > (dontclosefirst ? 1 : 0))
 		{
-			WindowViewMediatorBase windowViewMediatorBase = _windows.Pop();
-			windowViewMediatorBase.Close(true);
+			_windows.Pop().Close(true);
 		}
 		if (_windows.Count > 0)
 		{
@@ -262,81 +261,80 @@ public class MenuManager : MonoBehaviour
 			// it again.
 			_windows.Peek().Close(false);
 		}
-		UIRoot uIRoot = UIRoot.list[0];
-		GameObject gameObject = null;
+		UIRoot uiRoot = UIRoot.list[0];
+		GameObject window = null;
 		switch (type)
 		{
 		case WindowType.UpgradeWindow:
-			gameObject = NGUITools.AddChild(uIRoot.gameObject, _upgradeWindowPrefab);
+			window = NGUITools.AddChild(uiRoot.gameObject, _upgradeWindowPrefab);
 			break;
 
 		case WindowType.PurchaseWindow:
-			gameObject = NGUITools.AddChild(uIRoot.gameObject, _purchaseWindowPrefab);
+			window = NGUITools.AddChild(uiRoot.gameObject, _purchaseWindowPrefab);
 			break;
 
 		case WindowType.MainMenuWindow:
-			gameObject = NGUITools.AddChild(uIRoot.gameObject, _mainMenuWindowPrefab);
+			window = NGUITools.AddChild(uiRoot.gameObject, _mainMenuWindowPrefab);
 			break;
 
 		case WindowType.InfoWindow:
-			gameObject = NGUITools.AddChild(uIRoot.gameObject, _infoWindowPrefab);
+			window = NGUITools.AddChild(uiRoot.gameObject, _infoWindowPrefab);
 			break;
 
 		case WindowType.HelpWindow:
-			gameObject = NGUITools.AddChild(uIRoot.gameObject, _helpWindowPrefab);
+			window = NGUITools.AddChild(uiRoot.gameObject, _helpWindowPrefab);
 			break;
 
 		case WindowType.BoostWindow:
-			gameObject = NGUITools.AddChild(uIRoot.gameObject, _boostWindowPrefab);
+			window = NGUITools.AddChild(uiRoot.gameObject, _boostWindowPrefab);
 			break;
 
 		case WindowType.StartScreenWindow:
-			gameObject = NGUITools.AddChild(uIRoot.gameObject, _startScreenWindowPrefab);
+			window = NGUITools.AddChild(uiRoot.gameObject, _startScreenWindowPrefab);
 			break;
 
 		case WindowType.LeaderBoardWindow:
-			gameObject = NGUITools.AddChild(uIRoot.gameObject, _leaderBoardPrefab);
+			window = NGUITools.AddChild(uiRoot.gameObject, _leaderBoardPrefab);
 			break;
 
 		case WindowType.SettingsWindow:
-			gameObject = NGUITools.AddChild(uIRoot.gameObject, _settingsWindowPrefab);
+			window = NGUITools.AddChild(uiRoot.gameObject, _settingsWindowPrefab);
 			break;
 
 		case WindowType.CreditsWindow:
-			gameObject = NGUITools.AddChild(uIRoot.gameObject, _creditsWindowPrefab);
+			window = NGUITools.AddChild(uiRoot.gameObject, _creditsWindowPrefab);
 			break;
 		}
-		UIWidget component = gameObject.GetComponent<UIWidget>();
-		WindowViewMediatorBase component2 = gameObject.GetComponent<WindowViewMediatorBase>();
-		component2.WindowType = type;
-		_windows.Push(component2);
-		UpdateStatusCorner(component2);
+		WindowViewMediatorBase windowMediator = window.GetComponent<WindowViewMediatorBase>();
+		windowMediator.WindowType = type;
+		_windows.Push(windowMediator);
+		UpdateStatusCorner(windowMediator);
 		if (show)
 		{
-			component2.Show();
+			windowMediator.Show();
 		}
 	}
 
 	private void UpdateStatusCorner(WindowViewMediatorBase windowMediator)
 	{
-		if (!(_statusCornerWidget == null) && !(_statusCornerWidget.gameObject == null))
+		if (_statusCornerWidget != null && _statusCornerWidget.gameObject != null)
 		{
-			UIRoot uIRoot = UIRoot.list[0];
-			_statusCornerWidget.SetAnchor(uIRoot.transform);
-			_statusCornerWidget.rightAnchor.target = uIRoot.gameObject.transform;
+			UIRoot uiRoot = UIRoot.list[0];
+			_statusCornerWidget.SetAnchor(uiRoot.transform);
+			_statusCornerWidget.rightAnchor.target = uiRoot.gameObject.transform;
 			_statusCornerWidget.rightAnchor.relative = 1f;
 			_statusCornerWidget.rightAnchor.absolute = 0;
-			_statusCornerWidget.topAnchor.target = uIRoot.gameObject.transform;
+			_statusCornerWidget.topAnchor.target = uiRoot.gameObject.transform;
 			_statusCornerWidget.topAnchor.relative = 1f;
 			_statusCornerWidget.topAnchor.absolute = 0;
 			_statusCornerWidget.leftAnchor.target = windowMediator.gameObject.transform;
 			_statusCornerWidget.leftAnchor.relative = 1f;
 			// Offsets of 1000 and 600 are used when the window hides the corner, and -390 and 120
 			// when it shows it.
-			_statusCornerWidget.leftAnchor.absolute = ((!windowMediator.ShowStatusCorner) ? 1000 : (-390));
+			_statusCornerWidget.leftAnchor.absolute = windowMediator.ShowStatusCorner ? -390 : 1000;
 			_statusCornerWidget.bottomAnchor.target = windowMediator.gameObject.transform;
 			_statusCornerWidget.bottomAnchor.relative = 1f;
-			_statusCornerWidget.bottomAnchor.absolute = ((!windowMediator.ShowStatusCorner) ? 600 : 120);
+			_statusCornerWidget.bottomAnchor.absolute = windowMediator.ShowStatusCorner ? 120 : 600;
 			// Anchors are recalculated every update, so the corner follows the window it is
 			// attached to.
 			_statusCornerWidget.updateAnchors = UIRect.AnchorUpdate.OnUpdate;
@@ -369,20 +367,20 @@ public class MenuManager : MonoBehaviour
 		DebugLog.Log("Showing Message Window");
 		// Message pop-ups live on the loader panel, outside the window stack.
 		_infoWindow = NGUITools.AddChild(_loaderPanel.gameObject, _infoWindowPrefab);
-		InfoViewMediator component = _infoWindow.GetComponent<InfoViewMediator>();
-		component.Title = title;
-		component.Text = text;
-		component.SetCancelButtonEnabled(cancelButton);
-		component.OkButtonText = okText;
-		component.CancelButtonText = cancelText;
+		InfoViewMediator infoView = _infoWindow.GetComponent<InfoViewMediator>();
+		infoView.Title = title;
+		infoView.Text = text;
+		infoView.SetCancelButtonEnabled(cancelButton);
+		infoView.OkButtonText = okText;
+		infoView.CancelButtonText = cancelText;
 		// A null callback adds nothing to that button.
 		if (okDelegate != null)
 		{
-			EventDelegate.Add(component.onOkClick, okDelegate);
+			EventDelegate.Add(infoView.onOkClick, okDelegate);
 		}
 		if (cancelDelegate != null)
 		{
-			EventDelegate.Add(component.onCancelClick, cancelDelegate);
+			EventDelegate.Add(infoView.onCancelClick, cancelDelegate);
 		}
 	}
 
@@ -398,21 +396,21 @@ public class MenuManager : MonoBehaviour
 	public void ShowError(string title, string message)
 	{
 		DebugLog.Log("Showing Error Window");
-		GameObject gameObject = NGUITools.AddChild(_loaderPanel.gameObject, _errorWindowPrefab);
-		gameObject.GetComponent<ErrorWindowViewMediator>().ShowError(title, message);
+		GameObject errorWindow = NGUITools.AddChild(_loaderPanel.gameObject, _errorWindowPrefab);
+		errorWindow.GetComponent<ErrorWindowViewMediator>().ShowError(title, message);
 		if (_errorStack.Count > 0)
 		{
 			// The previous error is hidden, not destroyed, and reactivates when this one closes.
 			_errorStack.Peek().SetActive(false);
 		}
-		_errorStack.Push(gameObject);
+		_errorStack.Push(errorWindow);
 	}
 
 	public void CloseError(GameObject go)
 	{
 		DebugLog.Log("Closing Error Window");
 		// The stack's top is popped whatever go is, so go should be the top error.
-		UnityEngine.Object.Destroy(go);
+		Destroy(go);
 		if (_errorStack.Count > 0)
 		{
 			_errorStack.Pop();
