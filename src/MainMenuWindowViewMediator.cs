@@ -29,13 +29,13 @@ public class MainMenuWindowViewMediator : WindowViewMediatorBase
 
 	protected void Start()
 	{
-		EventDelegate.Add(_closeButton.onClick, new EventDelegate.Callback(CloseButton_GotClicked));
-		EventDelegate.Add(_augmentedGameplayButton.onClick, new EventDelegate.Callback(AugmentedGameplayButton_GotClicked));
-		EventDelegate.Add(_oldschoolGameplayButton.onClick, new EventDelegate.Callback(OldschoolGameplayButton_GotClicked));
-		EventDelegate.Add(_facebookButton.onClick, new EventDelegate.Callback(FacebookButton_GotClicked));
-		EventDelegate.Add(_leaderboardButton.onClick, new EventDelegate.Callback(LeaderboardButton_GotClicked));
-		EventDelegate.Add(_settingsButton.onClick, new EventDelegate.Callback(SettingsButton_GotClicked));
-		EventDelegate.Add(_infoButton.onClick, new EventDelegate.Callback(InfoButton_GotClicked));
+		EventDelegate.Add(_closeButton.onClick, CloseButton_GotClicked);
+		EventDelegate.Add(_augmentedGameplayButton.onClick, AugmentedGameplayButton_GotClicked);
+		EventDelegate.Add(_oldschoolGameplayButton.onClick, OldschoolGameplayButton_GotClicked);
+		EventDelegate.Add(_facebookButton.onClick, FacebookButton_GotClicked);
+		EventDelegate.Add(_leaderboardButton.onClick, LeaderboardButton_GotClicked);
+		EventDelegate.Add(_settingsButton.onClick, SettingsButton_GotClicked);
+		EventDelegate.Add(_infoButton.onClick, InfoButton_GotClicked);
 	}
 
 	private void CloseButton_GotClicked()
@@ -53,24 +53,24 @@ public class MainMenuWindowViewMediator : WindowViewMediatorBase
 			return;
 		}
 		// Stays false when no camera is listed or every camera is front-facing.
-		bool flag = false;
+		bool hasBackCamera = false;
 		for (int i = 0; i < WebCamTexture.devices.Length; i++)
 		{
 			if (!WebCamTexture.devices[i].isFrontFacing)
 			{
-				flag = true;
+				hasBackCamera = true;
 				break;
 			}
 		}
-		if (!flag)
+		if (!hasBackCamera)
 		{
 			// No cancel button here. OK only closes the message, so the player stays on the main
 			// menu.
-			MenuManager.Instance.ShowMessage("No back facing camera found", "Your device has no camera. Please play the classic mode", false, new EventDelegate.Callback(MenuManager.Instance.CloseMessage), "OK", null, "Cancel");
+			MenuManager.Instance.ShowMessage("No back facing camera found", "Your device has no camera. Please play the classic mode", false, MenuManager.Instance.CloseMessage, "OK", null, "Cancel");
 		}
 		else
 		{
-			MenuManager.Instance.ShowMessage("Did you print out the marker?", "Without marker you cannot play the augmented mode. When the game starts, point your camera at the marker graphic.", true, new EventDelegate.Callback(ProceedWithAugmentedGameplay), "I'm ready", new EventDelegate.Callback(MenuManager.Instance.CloseMessage), "Cancel");
+			MenuManager.Instance.ShowMessage("Did you print out the marker?", "Without marker you cannot play the augmented mode. When the game starts, point your camera at the marker graphic.", true, ProceedWithAugmentedGameplay, "I'm ready", MenuManager.Instance.CloseMessage, "Cancel");
 		}
 	}
 

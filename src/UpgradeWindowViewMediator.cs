@@ -17,10 +17,6 @@ public class UpgradeWindowViewMediator : WindowViewMediatorBase
 
 	private static UpgradeWindowViewMediator _instance;
 
-	public UpgradeWindowViewMediator()
-	{
-	}
-
 	public static UpgradeWindowViewMediator Instance
 	{
 		get
@@ -39,9 +35,9 @@ public class UpgradeWindowViewMediator : WindowViewMediatorBase
 	
 	protected void Start()
 	{
-		EventDelegate.Add(_backButton.onClick, new EventDelegate.Callback(BackButton_GotClicked));
-		EventDelegate.Add(_nextButton.onClick, new EventDelegate.Callback(NextButton_GotClicked));
-		EventDelegate.Add(_getCreditsButton.onClick, new EventDelegate.Callback(GetCreditsButton_GotClicked));
+		EventDelegate.Add(_backButton.onClick, BackButton_GotClicked);
+		EventDelegate.Add(_nextButton.onClick, NextButton_GotClicked);
+		EventDelegate.Add(_getCreditsButton.onClick, GetCreditsButton_GotClicked);
 		
 		AddUpgradeItems();
 	}

@@ -11,7 +11,7 @@ public class WormholePlayer : MonoBehaviour, ITrackableEventHandler
 
 	void Start ()
 	{
-		EventDelegate.Add(HUD.CloseScanningButton.GetComponent<UIButton>().onClick, new EventDelegate.Callback(ScannerCloseButtonClicked));
+		EventDelegate.Add(HUD.CloseScanningButton.GetComponent<UIButton>().onClick, ScannerCloseButtonClicked);
 	}
 
 	void Update ()
