@@ -32,10 +32,10 @@ public class CircleDrawer : Poolable
 	{
 		Vector3[] vertices = new Vector3[nVertices + 1];
 		for (int i = 0; i < nVertices; i++) {
-			float theta = (float)i / (float)nVertices * 2.0f * (float)Math.PI;
-			float x = (float)Mathf.Cos (theta) * radius;
+			float theta = (float)i / nVertices * 2.0f * (float)Math.PI;
+			float x = Mathf.Cos (theta) * radius;
 			float y = 0f;
-			float z = (float)Mathf.Sin (theta) * radius * aspectRatio;
+			float z = Mathf.Sin (theta) * radius * aspectRatio;
 			vertices [i] = new Vector3 (x, y, z);
 		}
 		vertices [nVertices] = vertices [0];

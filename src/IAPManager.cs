@@ -157,7 +157,7 @@ public class IAPManager : MonoBehaviour {
 	/// True only after a successful inventory query, which is when prices and titles can be read.
 	/// </summary>
 	public bool HasInventory(){
-		return !(_inventory == null);
+		return _inventory != null;
 	}
 	
 	/// <summary>

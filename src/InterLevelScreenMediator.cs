@@ -195,9 +195,9 @@ public class InterLevelScreenMediator : MonoBehaviour {
             string[] to = ApplicationState.invitedFacebookUsers;
             // Invited friends go in the to argument, and Facebook treats that list as explicit
             // recipients.
-            FB.AppRequest("Help me save the universe!", (string[])null, (string)null, to, (int?)null, "{}", "Invite your Friends", OnFacebookFriendsInvited);
+            FB.AppRequest("Help me save the universe!", null, null, to, null, "{}", "Invite your Friends", OnFacebookFriendsInvited);
 
-            FB.API("me?fields=birthday,gender,first_name,last_name", HttpMethod.GET, OnFacebookUserInfo, (Dictionary<string, string>)null);      
+            FB.API("me?fields=birthday,gender,first_name,last_name", HttpMethod.GET, OnFacebookUserInfo, null);      
         } else {
             DebugLog.Log("User Cancelled Facebook Login");
         }

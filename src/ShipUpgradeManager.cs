@@ -187,8 +187,8 @@ public class ShipUpgradeManager : MonoBehaviour
 		float x = viewPortPos.x * 2 - 1;
 		float y = viewPortPos.y * 2 - 1;
 		
-		float yMult = UIRoot.list[0].GetComponent<UIRoot>().activeHeight * 0.5f;
-		float xMult = yMult * ((float)Screen.width / (float)Screen.height);
+		float yMult = UIRoot.list[0].activeHeight * 0.5f;
+		float xMult = yMult * ((float)Screen.width / Screen.height);
 		
 		x *= xMult;
 		

@@ -63,8 +63,8 @@ public class StatusCornerViewMediator : MonoBehaviour {
 		// 200.
 		for(int i=0; i<steps; i++)
 		{
-			_scoreLabel.text = ((int)(currentScore + ((float)(targetScore-currentScore) / (float)steps) * i)).ToString();
-			_creditsLabel.text = ((int)(currentCredits + ((float)(targetCredits-currentCredits) / (float)steps) * i)).ToString();
+			_scoreLabel.text = ((int)(currentScore + ((float)(targetScore-currentScore) / steps) * i)).ToString();
+			_creditsLabel.text = ((int)(currentCredits + ((float)(targetCredits-currentCredits) / steps) * i)).ToString();
 			
 			yield return new WaitForSeconds(0.1f);
 		}

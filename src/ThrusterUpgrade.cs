@@ -26,7 +26,7 @@ public class ThrusterUpgrade : ShipUpgrade
 		if (_spaceShip != null)
 		{
 			// Thrust factor grows as level^1.75; e.g. level 2 gives 1 + 3.36*0.23 ≈ 1.77.
-			_spaceShip.Thrust(direction * (1 + Mathf.Pow( (float)Level, 1.75f ) * 0.23f));
+			_spaceShip.Thrust(direction * (1 + Mathf.Pow( Level, 1.75f ) * 0.23f));
 		}
 	}
 	
@@ -34,6 +34,6 @@ public class ThrusterUpgrade : ShipUpgrade
 	{
 		// upgrade thruster
 		
-		rigidbody.drag = 1 + Mathf.Pow( (float)Level, 1.75f )* 0.2f;
+		rigidbody.drag = 1 + Mathf.Pow( Level, 1.75f )* 0.2f;
 	}
 }

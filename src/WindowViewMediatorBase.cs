@@ -32,10 +32,10 @@ public class WindowViewMediatorBase : ViewMediatorBase {
 		_widget.topAnchor.relative = 1;
 		_widget.rightAnchor.relative = 1;
 		_widget.bottomAnchor.relative = 0;
-		_widget.leftAnchor.absolute = (int)MenuManager.MenuBorderLeft;
-		_widget.topAnchor.absolute = -(int)MenuManager.MenuBorderTop;
-		_widget.rightAnchor.absolute = -(int)MenuManager.MenuBorderRight;
-		_widget.bottomAnchor.absolute = (int)MenuManager.MenuBorderBottom;
+		_widget.leftAnchor.absolute = MenuManager.MenuBorderLeft;
+		_widget.topAnchor.absolute = -MenuManager.MenuBorderTop;
+		_widget.rightAnchor.absolute = -MenuManager.MenuBorderRight;
+		_widget.bottomAnchor.absolute = MenuManager.MenuBorderBottom;
 
 		// Applies the new anchors now so the fade starts at the final layout.
 		_widget.UpdateAnchors();

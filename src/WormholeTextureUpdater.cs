@@ -49,8 +49,8 @@ public class WormholeTextureUpdater : MonoBehaviour, IVideoBackgroundEventHandle
 		}
 		QCARRenderer.VideoTextureInfo vti = QCARRenderer.Instance.GetVideoTextureInfo();
 		// Image is only part of the texture, so the ratios tell shaders which part to sample.
-		float widthMultiplier = (float)vti.imageSize.x / (float)vti.textureSize.x;
-		float heightMultiplier = (float)vti.imageSize.y / (float)vti.textureSize.y;
+		float widthMultiplier = (float)vti.imageSize.x / vti.textureSize.x;
+		float heightMultiplier = (float)vti.imageSize.y / vti.textureSize.y;
 		
 		if (vti.textureSize.x == 0 || vti.textureSize.y == 0)
 		  return;
