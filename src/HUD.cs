@@ -312,12 +312,12 @@ public class HUD : MonoBehaviour {
 
         Dictionary<MonoBehaviour, Color> sourceColors = new Dictionary<MonoBehaviour, Color>();
 
-		var _sprites = _hudRoot.GetComponentsInChildren<UISprite>();
-		var _labels = _hudRoot.GetComponentsInChildren<UILabel>();
+		var sprites = _hudRoot.GetComponentsInChildren<UISprite>();
+		var labels = _hudRoot.GetComponentsInChildren<UILabel>();
 		
-		foreach (var sprite in _sprites)
+		foreach (var sprite in sprites)
             sourceColors[sprite] = sprite.color;
-		foreach (var label in _labels)
+		foreach (var label in labels)
             sourceColors[label] = label.color;
 
 		// frac is clamped so the final frame lands exactly on the source colour even when
@@ -326,9 +326,9 @@ public class HUD : MonoBehaviour {
 			time += Time.deltaTime;
 			float frac = time / fadeTime;
             frac = Mathf.Clamp01(frac);
-			foreach ( var sprite in _sprites )
+			foreach ( var sprite in sprites )
 				sprite.color = Color.Lerp(Color.red, sourceColors[sprite], frac);
-			foreach ( var label in _labels )
+			foreach ( var label in labels )
 				label.color = Color.Lerp(Color.red, sourceColors[label], frac);
 			yield return null;
 		}

@@ -440,7 +440,6 @@ public class InterLevelScreenMediator : MonoBehaviour {
             _creditAnimUpCounter.alpha = 0f;
             _creditAnimUpCounter.gameObject.SetActive(true);
             _creditAnimUpCounter.text = (MainGameController.Instance.WaveGroup + 1) + "x";
-            float _creditAnimUpCounterScale = _creditAnimUpCounter.transform.localScale.x;
 
             time = 0f;
             while (time < waitTime) {
@@ -504,9 +503,8 @@ public class InterLevelScreenMediator : MonoBehaviour {
                 yield return null;
             }
 
-            int scr2 = _levelScore;
-            _scoreValueLabel.text = scr2.ToString();
-            _totalValueLabel.text = (_baseTotalScore + scr2).ToString();
+            _scoreValueLabel.text = _levelScore.ToString();
+            _totalValueLabel.text = (_baseTotalScore + _levelScore).ToString();
         }
                 
         if (!_timeLabel.gameObject.activeSelf) {

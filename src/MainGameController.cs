@@ -480,7 +480,7 @@ public class MainGameController : MonoBehaviour
             {
                 GameObject go = GenerateAsteroid(level);
                 Vector3 rotSpeed = UnityEngine.Random.onUnitSphere;
-                float scale = UnityEngine.Random.value*1;
+                float scale = UnityEngine.Random.value;
 
                 go.rigidbody.AddTorque(rotSpeed*scale, ForceMode.VelocityChange);
                 // Tries up to 200 spawn points on the outer ring until nothing overlaps. If all of

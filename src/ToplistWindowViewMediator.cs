@@ -104,30 +104,30 @@ public class ToplistWindowViewMediator : WindowViewMediatorBase
 		_scrollGrid.gameObject.transform.parent.GetComponent<UIScrollView>().ResetPosition();
 		
 		// The top block shows at most _scoreWindow entries, stopping early at the local player.
-		int top20EntriesCount = Mathf.Min(_scoreWindow, leaderboardScores.Count);
+		int topEntriesCount = Mathf.Min(_scoreWindow, leaderboardScores.Count);
 		
-		// Check if localUser is in the 'Top20'
-		bool localUserInTop20 = false;
+		// Check if localUser is in the top block
+		bool localUserFound = false;
 		
 		int i=0;
-		int top20Scroll = 0;
+		int lastTopIndex = 0;
 		int localUserIndex = 0;
 		
-		for (; i < top20EntriesCount; i++)
+		for (; i < topEntriesCount; i++)
         {
           	LeaderboardScoreVO leaderboardScore = leaderboardScores[i];
-			top20Scroll = i;
+			lastTopIndex = i;
 			AddItem(leaderboardScore);
 			
 			if(leaderboardScore._isLocalUser)
 			{
-				localUserInTop20 = true;
+				localUserFound = true;
 				localUserIndex = i;
 				break;
 			}
         }
 		
-		if(localUserInTop20)
+		if(localUserFound)
 		{
 			i = localUserIndex+1;
 			// When the player is in the top block, up to _scoreWindow - 1 entries after them
@@ -145,24 +145,24 @@ public class ToplistWindowViewMediator : WindowViewMediatorBase
 				
 				if(leaderboardScore._isLocalUser)
 				{
-					localUserInTop20 = true;
+					localUserFound = true;
 					localUserIndex = i;
 					break;
 				}
 	        }
 			
-			if(localUserInTop20)
+			if(localUserFound)
 			{
 				// A "......" row marks skipped entries between the top block and the player's
 				// neighbourhood.
-				if(localUserIndex > top20Scroll + _scoreWindow + 1)
+				if(localUserIndex > lastTopIndex + _scoreWindow + 1)
 				{
 					AddItem(new LeaderboardScoreVO(-1, -1, "......", false));
 				}
 				
 				// Starts up to _scoreWindow above the player but never repeats rows from the top
 				// block.
-				i = Mathf.Max(localUserIndex - _scoreWindow, top20Scroll + 1);
+				i = Mathf.Max(localUserIndex - _scoreWindow, lastTopIndex + 1);
 				for (; i < localUserIndex; i++)
 				{
 		        	AddItem(leaderboardScores[i]);
@@ -179,17 +179,17 @@ public class ToplistWindowViewMediator : WindowViewMediatorBase
 			else
 			{
 				// The user isn't at all in the toplist (e.g. because he just started to play)
-				// But still show the bottom _scoreWindow scores below the 'Top20'
+				// But still show the bottom _scoreWindow scores below the top block
 				// assuming he is at the very end
 				// The "......" row shows only when entries are skipped before the bottom rows.
-				if(top20Scroll < leaderboardScores.Count - 1)
+				if(lastTopIndex < leaderboardScores.Count - 1)
 				{
-					if(top20Scroll + 1 < leaderboardScores.Count - _scoreWindow - 1)
+					if(lastTopIndex + 1 < leaderboardScores.Count - _scoreWindow - 1)
 					{
 						AddItem(new LeaderboardScoreVO(-1, -1, "......", false));
 					}
 					
-					i = Mathf.Max(top20Scroll + 1, leaderboardScores.Count - _scoreWindow - 1);
+					i = Mathf.Max(lastTopIndex + 1, leaderboardScores.Count - _scoreWindow - 1);
 					for (; i < leaderboardScores.Count; i++)
 					{
 			        	AddItem(leaderboardScores[i]);

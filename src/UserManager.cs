@@ -568,11 +568,10 @@ public class UserManager
 		                int leaderboardPosition = 1;
 						foreach (ParseUser user in results) {
 							int userscore = user.Get<int>(_score24HoursKey);
-							int leaderboardPositionTemp = leaderboardPosition;
 							string screenname = user.Get<string>(_screenNameKey);
 							bool isLocalUser = ParseUser.CurrentUser != null && user.ObjectId == ParseUser.CurrentUser.ObjectId;
 							
-							highScoreList.Add(new LeaderboardScoreVO(userscore, leaderboardPositionTemp, screenname, isLocalUser));
+							highScoreList.Add(new LeaderboardScoreVO(userscore, leaderboardPosition, screenname, isLocalUser));
 							leaderboardPosition++;
 						}
 						Loom.QueueOnMainThread(() => _24HourHighScoreList = highScoreList);
@@ -614,12 +613,11 @@ public class UserManager
 						List<LeaderboardScoreVO> highScoreList = new List<LeaderboardScoreVO>(1000);
 		                int leaderboardPosition = 1;
 						foreach (ParseUser user in results) {
-							int userwaves = user.Get<int>(_highScoreKey);
-							int leaderboardPositionTemp = leaderboardPosition;
+							int userscore = user.Get<int>(_highScoreKey);
 							string screenname = user.Get<string>(_screenNameKey);
 							bool isLocalUser = ParseUser.CurrentUser != null && user.ObjectId == ParseUser.CurrentUser.ObjectId;
 							
-							highScoreList.Add(new LeaderboardScoreVO(userwaves, leaderboardPositionTemp, screenname, isLocalUser));
+							highScoreList.Add(new LeaderboardScoreVO(userscore, leaderboardPosition, screenname, isLocalUser));
 							leaderboardPosition++;
 						}
 						Loom.QueueOnMainThread(() => _allTimeHighScoreList = highScoreList);
@@ -879,48 +877,42 @@ public class Analytics
 	public static string PurchaseEvent
 	{
 		get { 
-			string purchaseEvent = Debug.isDebugBuild ? "debugPurchase" : "purchase";
-			return purchaseEvent;
+			return Debug.isDebugBuild ? "debugPurchase" : "purchase";
 		}
 	}
 	
 	public static string UpgradeEvent
 	{
 		get { 
-			string upgradeEvent = Debug.isDebugBuild ? "debugUpgrade" : "upgrade";
-			return upgradeEvent;
+			return Debug.isDebugBuild ? "debugUpgrade" : "upgrade";
 		}
 	}
 	
 	public static string PlaySessionEvent
 	{
 		get { 
-			string upgradeEvent = Debug.isDebugBuild ? "debugPlaySession" : "playSession";
-			return upgradeEvent;
+			return Debug.isDebugBuild ? "debugPlaySession" : "playSession";
 		}
 	}
 	
 	public static string UniRateEvent
 	{
 		get { 
-			string upgradeEvent = Debug.isDebugBuild ? "debugUniRate" : "uniRate";
-			return upgradeEvent;
+			return Debug.isDebugBuild ? "debugUniRate" : "uniRate";
 		}
 	}
 	
 	public static string ShowInterstitialEvent
 	{
 		get { 
-			string upgradeEvent = Debug.isDebugBuild ? "debugShowInterstitial" : "showInterstitial";
-			return upgradeEvent;
+			return Debug.isDebugBuild ? "debugShowInterstitial" : "showInterstitial";
 		}
 	}
 	
 	public static string ClickedChartboostInterstitialEvent
 	{
 		get { 
-			string upgradeEvent = Debug.isDebugBuild ? "debugClickedChartboostInterstitial" : "clickedChartboostInterstitial";
-			return upgradeEvent;
+			return Debug.isDebugBuild ? "debugClickedChartboostInterstitial" : "clickedChartboostInterstitial";
 		}
 	}
 }
