@@ -568,20 +568,20 @@ public class InterLevelScreenMediator : MonoBehaviour {
                 _multiplierValueLabel.text = mult.ToString("0.00", CultureInfo.InvariantCulture) + " x";
                 // The bonus is the part beyond the base credits: 20 credits at 1.06 give 21 - 20 =
                 // +1.
-                int newCreditsBonus = (int)((mult) * _levelCredits) - _levelCredits;
+                int newCreditsBonus = (int)(mult * _levelCredits) - _levelCredits;
                 _creditsBonusValueLabel.text = "+" + newCreditsBonus;
                 creditsBonus = newCreditsBonus;
                 // Credits are written live on each frame and set to the exact final value after
                 // the loop.
-                MainGameController.Instance.Credits = _baseTotalCredits + (int)((mult) * _levelCredits);
-                scr = (int)((mult) * (_levelScore + ((int)_remainingLevelTime.TotalSeconds * 10 )));
+                MainGameController.Instance.Credits = _baseTotalCredits + (int)(mult * _levelCredits);
+                scr = (int)(mult * (_levelScore + ((int)_remainingLevelTime.TotalSeconds * 10 )));
                 _scoreBonusValueLabel.text = "+" + (scr - (_levelScore + ((int)_remainingLevelTime.TotalSeconds * 10 ))).ToString();
                 _totalValueLabel.text = (_baseTotalScore + scr).ToString();
                 yield return null;
             }
 
-            _creditsBonusValueLabel.text = "+" + ((int)((multiplier) * _levelCredits) - _levelCredits);            
-            scr = (int)((multiplier) * (_levelScore + ((int)_remainingLevelTime.TotalSeconds * 10 )));            
+            _creditsBonusValueLabel.text = "+" + ((int)(multiplier * _levelCredits) - _levelCredits);            
+            scr = (int)(multiplier * (_levelScore + ((int)_remainingLevelTime.TotalSeconds * 10 )));            
             _scoreBonusValueLabel.text = "+" + (scr - (_levelScore + ((int)_remainingLevelTime.TotalSeconds * 10 ))).ToString();
             _totalValueLabel.text = FinalTotalScoreAfterBonus.ToString();
             MainGameController.Instance.Credits = FinalCreditsAfterBonus;
